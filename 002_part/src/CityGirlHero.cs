@@ -36,7 +36,7 @@ public class CityGirlHero : BrameroBehaviour<CityGirlHero>
     public GameObject[] FX = new GameObject[0];
 
 
-    public GameObject FXShow(int index)
+    public GameObject FXShow(int index = 0)
     {
         FX[index].SetActive(true);
         return FX[index];

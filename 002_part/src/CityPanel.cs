@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Talvavo;
 
 /// <summary>
 /// Shows one slot per quest of the current group; when every slot is completed, the next group is

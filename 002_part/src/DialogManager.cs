@@ -44,20 +44,20 @@ public class DialogManager : AresBehaviour<DialogManager>
 	/// <param name="firstManArrow">Указатель для персонажа справа</param>
 	/// <param name="secondManArrow">Указатель для персонажа слева</param>
 	/// <param name="IndexPositionWindow">Позиция окна диалога :0 для нижнего левого угла 1 для верхнего левого угла 2 для нижнего центра 3 для верхнего центра 4 для нижнего правого угла 5 для верхнего правого угла</param>
-	public void Init(QuestManager.QuestData.QMessage[] qMessage, Vector3 firstManArrow, Vector3 secondManArrow, int IndexPositionWindow, MoveControler.Stop cb = null)
+	public void Init(QuestManager.QuestData.QMessage[] qMessage, Vector3 firstManArrow, Vector3 hookTransform, int bubbleDirection, MoveControler.Stop callBack = null)
 	{
 		AresBehaviour<CityPanel>.Instance.UpdatePlayButton(false);
 		// Fixed offsets move each pointer off the character's anchor point; the second pointer
 		// also shifts right by half a unit.
 		firstManArrow.y -= 2f;
-		secondManArrow.x += .5f;
-		secondManArrow.y -= 1.4f;
-		CB = cb;
+		hookTransform.x += .5f;
+		hookTransform.y -= 1.4f;
+		CB = callBack;
 		FirstManArrow = firstManArrow;
-		SecondManArrow = secondManArrow;
+		SecondManArrow = hookTransform;
 		// IndexPositionWindow indexes DialogWindowPosition, so it must lie in 0..5 as listed in
 		// the summary or the lookup throws.
-		DialogWindow.transform.position = AresBehaviour<FXCamera>.Instance.ConvertWindowPosition(AresBehaviour<HoldPositions>.Instance.DialogWindowPosition[IndexPositionWindow]);
+		DialogWindow.transform.position = AresBehaviour<FXCamera>.Instance.ConvertWindowPosition(AresBehaviour<HoldPositions>.Instance.DialogWindowPosition[bubbleDirection]);
 		DialogWindow.SetActive(true);
 		List<QuestManager.QuestData.QMessage> lstMessBot = new List<QuestManager.QuestData.QMessage>();
 		for (int i = 0; i < qMessage.Length; i++)

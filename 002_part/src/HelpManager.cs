@@ -101,6 +101,20 @@ public class HelpManager : AresBehaviour<HelpManager>
 		}
 	}
 
+	/// <summary>
+	/// Ids of the help texts shown once from the match-3 board.
+	/// </summary>
+	public static class HelpType
+	{
+		public const int UnderblockBombinMatch3 = 240;
+		public const int ChoiseMatch3 = 241;
+		public const int UnderblockBomb = 242;
+		public const int LockedChest = 243;
+		public const int AxeLocation = 244;
+		public const int PetMap = 245;
+		public const int MatchBombFor4 = 246;
+	}
+
 	internal void InitIfNotActivated(int ind)
 	{
 		if (!PlayerManager.Instance.PlayerData.HelpIsActivated(ind))

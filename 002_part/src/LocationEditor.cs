@@ -1,14 +1,10 @@
-using Bramero.Debugging;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
-using Bramero.Texture;
 using UnityEngine;
 using UnityEngine.UI;
-using Bramero.Location;
-using Bramero.Location_Editor;
 
 public class LocationEditor : MonoBehaviour
 {
@@ -82,24 +78,24 @@ public class LocationEditor : MonoBehaviour
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
-        uiButton = Bramero.Location_Editor.EditorGame.Instance.uiButton;
+        uiButton = EditorGame.Instance.uiButton;
         sprButton = uiButton.transform.FindChild("Spr").gameObject;
-        Content = Bramero.Location_Editor.EditorGame.Instance.Content.GetComponent<RectTransform>();
+        Content = EditorGame.Instance.Content.GetComponent<RectTransform>();
         uiButton.SetActive(false);   // делаем кнопку неактивной
         //Считаем колличество активных обьектов
-        int maxCount = Bramero.Location.LocationManager.Instance.lstActive.Count;
-        if (Bramero.Location.LocationManager.Instance.lstCave.Count > maxCount)
+        int maxCount = LocationManager.Instance.lstActive.Count;
+        if (LocationManager.Instance.lstCave.Count > maxCount)
         {
-            maxCount = Bramero.Location.LocationManager.Instance.lstCave.Count;
+            maxCount = LocationManager.Instance.lstCave.Count;
         }
-        if (Bramero.Location.LocationManager.Instance.lstFree.Count > maxCount)
+        if (LocationManager.Instance.lstFree.Count > maxCount)
         {
-            maxCount = Bramero.Location.LocationManager.Instance.lstFree.Count;
+            maxCount = LocationManager.Instance.lstFree.Count;
         }
 
-        if (Bramero.Location.LocationManager.Instance.lstCave2.Count > maxCount)
+        if (LocationManager.Instance.lstCave2.Count > maxCount)
         {
-            maxCount = Bramero.Location.LocationManager.Instance.lstCave2.Count;
+            maxCount = LocationManager.Instance.lstCave2.Count;
         }
 
         RectTransform rt = Content.GetComponent<RectTransform>();
@@ -114,19 +110,19 @@ public class LocationEditor : MonoBehaviour
         int StartNumber = 0;
         // instObjects is assumed to hold the four lists back to back in the order active, cave,
         // free, cave2. Each range becomes one column of the menu.
-        int FinishNumber = Bramero.Location.LocationManager.Instance.lstActive.Count;
+        int FinishNumber = LocationManager.Instance.lstActive.Count;
         CreateButtons(StartNumber, FinishNumber, 1);
 
         StartNumber = FinishNumber;
-        FinishNumber = FinishNumber + Bramero.Location.LocationManager.Instance.lstCave.Count;
+        FinishNumber = FinishNumber + LocationManager.Instance.lstCave.Count;
         CreateButtons(StartNumber, FinishNumber, 2);
 
         StartNumber = FinishNumber;
-        FinishNumber = FinishNumber + Bramero.Location.LocationManager.Instance.lstFree.Count;
+        FinishNumber = FinishNumber + LocationManager.Instance.lstFree.Count;
         CreateButtons(StartNumber, FinishNumber, 3);
 
         StartNumber = FinishNumber;
-        FinishNumber = FinishNumber + Bramero.Location.LocationManager.Instance.lstCave2.Count;
+        FinishNumber = FinishNumber + LocationManager.Instance.lstCave2.Count;
         CreateButtons(StartNumber, FinishNumber, 4);
         //End Пробегаемся по активным обьектам
 
@@ -149,20 +145,20 @@ public class LocationEditor : MonoBehaviour
     /// </summary>
     private void UpdateCurrentObjects(string nameButton, GameObject clone = null)
     {
-        for (int i = 0, l = Bramero.Location.LocationManager.Instance.instObjects.Count; i < l; i++)
+        for (int i = 0, l = LocationManager.Instance.instObjects.Count; i < l; i++)
         {
-            if (Bramero.Location.LocationManager.Instance.instObjects[i].inst.name == nameButton)
+            if (LocationManager.Instance.instObjects[i].inst.name == nameButton)
             {
                 if (clone != null)
                 {
-                    Bramero.Location.LocationManager.Instance.instObjects[i].localEuler = clone.transform.localEulerAngles;
-                    Bramero.Location.LocationManager.Instance.instObjects[i].localScale = clone.transform.localScale;
+                    LocationManager.Instance.instObjects[i].localEuler = clone.transform.localEulerAngles;
+                    LocationManager.Instance.instObjects[i].localScale = clone.transform.localScale;
                     if (clone.transform.Find("spr") != null)
                     {
-                        Bramero.Location.LocationManager.Instance.instObjects[i].color = clone.transform.Find("spr").GetComponent<SpriteRenderer>().color;
+                        LocationManager.Instance.instObjects[i].color = clone.transform.Find("spr").GetComponent<SpriteRenderer>().color;
                     }
                 }
-                CurrentObject = Bramero.Location.LocationManager.Instance.instObjects[i];
+                CurrentObject = LocationManager.Instance.instObjects[i];
                 break;
             }
         }
@@ -184,9 +180,9 @@ public class LocationEditor : MonoBehaviour
             GameObject goo = null;
             bool fnd = false;
             // внутри активного обьекта ищем все спрайты, их может быть больше 1
-            for (int n = 0, l = Bramero.Location.LocationManager.Instance.instObjects[i].inst.transform.childCount; n < l; n++)
+            for (int n = 0, l = LocationManager.Instance.instObjects[i].inst.transform.childCount; n < l; n++)
             {
-                SpriteRenderer g = Bramero.Location.LocationManager.Instance.instObjects[i].inst.transform.GetChild(n).GetComponent<SpriteRenderer>();
+                SpriteRenderer g = LocationManager.Instance.instObjects[i].inst.transform.GetChild(n).GetComponent<SpriteRenderer>();
                 if (g != null)
                 {
                     fnd = true;
@@ -202,7 +198,7 @@ public class LocationEditor : MonoBehaviour
                         UnityEngine.Object.Destroy(goo.transform.Find("Spr").gameObject);
                         //Параметры аттачим к объекту только создается 1 кнопка для 1 неактивного обьекта
                         Pos.y -= Otstup;
-                        goo.name = Bramero.Location.LocationManager.Instance.instObjects[i].inst.name;
+                        goo.name = LocationManager.Instance.instObjects[i].inst.name;
                         goo.transform.Find("tmButtonName").GetComponent<Text>().text = goo.name;
                     }
                     // Создание чилдов кнопки в виде спрайтов для нее
@@ -222,7 +218,7 @@ public class LocationEditor : MonoBehaviour
             }
             if (!fnd)
             {
-                Debug.LogError("Не отобразил элемент " + Bramero.Location.LocationManager.Instance.instObjects[i].inst.name + " в меню потому что среди его чилдов нет ни одного с компонентом SpriteRenderer");
+                Debug.LogError("Не отобразил элемент " + LocationManager.Instance.instObjects[i].inst.name + " в меню потому что среди его чилдов нет ни одного с компонентом SpriteRenderer");
             }
         }
     }
@@ -285,7 +281,7 @@ public class LocationEditor : MonoBehaviour
         }
         // The editor works only under the profile named in PlayerOptions. With any other profile
         // the parent object, including this editor, is destroyed.
-        if (Bramero.Cache.PlayerManager.Instance.PlayerData.PlayerName != Bramero.Cache.PlayerOptions.Instance.playerName.ToString())
+        if (PlayerManager.Instance.PlayerData.PlayerName != PlayerOptions.Instance.playerName.ToString())
         {
             Debug.LogWarning("Для редактирования - выберете профиль Editor в PlayerOptions");
             UnityEngine.Object.Destroy(transform.parent.gameObject);
@@ -299,7 +295,7 @@ public class LocationEditor : MonoBehaviour
                 if (GoodPosition(lstGarbage[lstGarbage.Count - 1].transform.position, lstGarbage[lstGarbage.Count - 1].name))
                 {
                     lstGarbage[lstGarbage.Count - 1].SetActive(true);
-                    lstGarbage[lstGarbage.Count - 1].transform.parent = Bramero.Location.LocationManager.Instance.Location;
+                    lstGarbage[lstGarbage.Count - 1].transform.parent = LocationManager.Instance.Location;
                 }
                 else
                 {
@@ -331,7 +327,7 @@ public class LocationEditor : MonoBehaviour
             {
                 if (Selected.parent != null)
                 {
-                    if (Bramero.Location.TileManager.Instance.isBlocker(Selected.parent.name))
+                    if (TileManager.Instance.isBlocker(Selected.parent.name))
                     {
                         ChangeGroupRotation(false);
                     }
@@ -348,7 +344,7 @@ public class LocationEditor : MonoBehaviour
             {
                 if (Selected.parent != null)
                 {
-                    if (!Bramero.Location.TileManager.Instance.isBlocker(Selected.parent.name))
+                    if (!TileManager.Instance.isBlocker(Selected.parent.name))
                     {
                         ChangeGroupTexture();
                     }
@@ -531,13 +527,13 @@ public class LocationEditor : MonoBehaviour
         // <------------------------------ END СДВИГ КАМЕРЫ WSAD---------------->
         if (Input.GetKeyUp(KeyCode.Space))
         {
-            Bramero.Tutorial.HeroController.Instance.gameObject.SetActive(false);
-            if (Bramero.Location.Pokemon.Instance != null)
+            HeroController.Instance.gameObject.SetActive(false);
+            if (Pokemon.Instance != null)
             {
-                Bramero.Location.Pokemon.Instance.gameObject.SetActive(false);
+                Pokemon.Instance.gameObject.SetActive(false);
             }
-            Bramero.Location.CameraControler.Instance.enabled = false;
-            Bramero.Location.LocationManager.Instance.DisableArrows();
+            CameraControler.Instance.enabled = false;
+            LocationManager.Instance.DisableArrows();
             Open = !Open;
             LoadLocation = false;
         }
@@ -639,7 +635,7 @@ public class LocationEditor : MonoBehaviour
                             Vector3 temp = new Vector3(k, i, pos.z);
                             if (GoodPosition(temp, CurrentObject.inst.name))
                             {
-                                lstLastRectObjects.Add(Bramero.Location.LocationManager.Instance.InitCheck(CurrentObject, temp));
+                                lstLastRectObjects.Add(LocationManager.Instance.InitCheck(CurrentObject, temp));
                             }
                         }
                     }
@@ -647,7 +643,7 @@ public class LocationEditor : MonoBehaviour
                     return;
                 }
                 #endregion
-                GameObject instCheck = Bramero.Location.LocationManager.Instance.InitCheck(CurrentObject, pos);
+                GameObject instCheck = LocationManager.Instance.InitCheck(CurrentObject, pos);
 
                 if (instCheck != null)
                 {
@@ -697,7 +693,7 @@ public class LocationEditor : MonoBehaviour
 
         if (Input.GetMouseButtonDown(2))
         {
-            Camera.main.orthographicSize = Bramero.Location.CameraOptions.Instance.MinZoomCamera;
+            Camera.main.orthographicSize = CameraOptions.Instance.MinZoomCamera;
         }
 
         if (Input.GetAxis("Mouse ScrollWheel") > 0f)
@@ -820,7 +816,7 @@ public class LocationEditor : MonoBehaviour
         {
             if (menu == null)
             {
-                menu = Bramero.Location_Editor.EditorGame.Instance.Menu;
+                menu = EditorGame.Instance.Menu;
             }
             return menu;
         }
@@ -842,7 +838,7 @@ public class LocationEditor : MonoBehaviour
 
             if (open)
             {
-                Bramero.Location.TileManager.Instance.gameObject.SetActive(false);
+                TileManager.Instance.gameObject.SetActive(false);
             }
         }
     }
@@ -868,7 +864,7 @@ public class LocationEditor : MonoBehaviour
         {
             if (tmCurElement == null)
             {
-                tmCurElement = Bramero.Location_Editor.EditorGame.Instance.tmCurElement;
+                tmCurElement = EditorGame.Instance.tmCurElement;
             }
             return tmCurElement;
         }
@@ -946,7 +942,7 @@ public class LocationEditor : MonoBehaviour
 
             }
 
-            if (Bramero.Location.LocationManager.Instance.Task != null)
+            if (LocationManager.Instance.Task != null)
             {
                 if (GUI.Button(new Rect(Screen.width - 400, 60, 250, 25), "ShowTask"))
                 {
@@ -955,7 +951,7 @@ public class LocationEditor : MonoBehaviour
                 if (ShowTask)
                 {
                     int inc = 0;
-                    foreach (var task in Bramero.Location.LocationManager.Instance.Task)
+                    foreach (var task in LocationManager.Instance.Task)
                     {
                         int i = inc * 30 + 90;
                         inc++;
@@ -1071,20 +1067,20 @@ public class LocationEditor : MonoBehaviour
 
                 if (GUI.Button(new Rect(Screen.width * 0.5f - 100, 0, 25, 25), "<"))
                 {
-                    Bramero.Location.LocationManager.Instance.MaxCountSteps--;
+                    LocationManager.Instance.MaxCountSteps--;
                 }
                 if (GUI.Button(new Rect(Screen.width * 0.5f - 150, 0, 50, 25), "<<"))
                 {
-                    Bramero.Location.LocationManager.Instance.MaxCountSteps -= 5;
+                    LocationManager.Instance.MaxCountSteps -= 5;
                 }
                 if (GUI.Button(new Rect(Screen.width * 0.5f + 150 - 75, 0, 25, 25), ">"))
                 {
-                    Bramero.Location.LocationManager.Instance.MaxCountSteps++;
+                    LocationManager.Instance.MaxCountSteps++;
 
                 }
                 if (GUI.Button(new Rect(Screen.width * 0.5f + 100, 0, 50, 25), ">>"))
                 {
-                    Bramero.Location.LocationManager.Instance.MaxCountSteps += 5;
+                    LocationManager.Instance.MaxCountSteps += 5;
 
                 }
                 if (GUI.Button(new Rect(Screen.width - 150, 0, 150, 25), "Save " + LocationManager.Instance.NumLocation))
@@ -1115,8 +1111,8 @@ public class LocationEditor : MonoBehaviour
                     int maxNumber = getNextNumber();
                     // A new location takes max+1 and the scene is cleared. Nothing is written
                     // until Save.
-                    Bramero.Location.LocationManager.Instance.NumLocation = (maxNumber + 1).ToString();
-                    Bramero.Location.LocationManager.Instance.Clear();
+                    LocationManager.Instance.NumLocation = (maxNumber + 1).ToString();
+                    LocationManager.Instance.Clear();
                 }
 
                 if (GUI.Button(new Rect(Screen.width - 150, 90, 150, 25), "CloneLocation"))
@@ -1126,13 +1122,13 @@ public class LocationEditor : MonoBehaviour
                     Save();
                     UpdateLocationsNames();
                     int maxNumber = getNextNumber();
-                    Bramero.Location.LocationManager.Instance.NumLocation = (maxNumber + 1).ToString();
+                    LocationManager.Instance.NumLocation = (maxNumber + 1).ToString();
 
                 }
 
                 if (GUI.Button(new Rect(Screen.width - 150, 120, 150, 25), "ClearLocation"))
                 {
-                    Bramero.Location.LocationManager.Instance.Clear();
+                    LocationManager.Instance.Clear();
 
                 }
             }
@@ -1159,7 +1155,7 @@ public class LocationEditor : MonoBehaviour
                         // Strips the eight-character prefix so Load receives the bare number or
                         // number_part.
                         string tempName = lstNames[i].Substring(8, lstNames[i].Length - 8);
-                        Bramero.Location.LocationManager.Instance.Load(tempName);
+                        LocationManager.Instance.Load(tempName);
                     }
                 }
             }
@@ -1172,7 +1168,7 @@ public class LocationEditor : MonoBehaviour
     private bool CorrectControl()
     {
         int inc = 0;
-        foreach (var task in Bramero.Location.LocationManager.Instance.Task)
+        foreach (var task in LocationManager.Instance.Task)
         {
             if (task.Value > -1)
             {
@@ -1236,7 +1232,7 @@ public class LocationEditor : MonoBehaviour
     private void UpdateLocationsNames()
     {
         List<String> _lstNames = new List<String>();
-        DirectoryInfo dataDir = new DirectoryInfo(Bramero.Location.LocationManager.Instance.GetPathBaseLocation());
+        DirectoryInfo dataDir = new DirectoryInfo(LocationManager.Instance.GetPathBaseLocation());
         foreach (FileInfo f in dataDir.GetFiles("*dat"))
         {
             string tempName = f.Name.Substring(0, f.Name.Length - 4);
@@ -1331,9 +1327,9 @@ public class LocationEditor : MonoBehaviour
         {
             string findName = Selected.parent.name;
             // Пробегаем по всем обьектам на сцене на манер сделать группу одинаковой у всех схожих
-            for (int i = 0; i < Bramero.Location.LocationManager.Instance.Location.childCount; i++)
+            for (int i = 0; i < LocationManager.Instance.Location.childCount; i++)
             {
-                Transform curTr = Bramero.Location.LocationManager.Instance.Location.GetChild(i);
+                Transform curTr = LocationManager.Instance.Location.GetChild(i);
                 // Если имя нашодного совпадает с тем что мы ищем делаем отражение скейля
                 if (curTr.name == findName)
                 {
@@ -1362,9 +1358,9 @@ public class LocationEditor : MonoBehaviour
         {
             string findName = Selected.parent.name;
             // Пробегаем по всем обьектам на сцене на манер сделать группу одинаковой у всех схожих
-            for (int i = 0; i < Bramero.Location.LocationManager.Instance.Location.childCount; i++)
+            for (int i = 0; i < LocationManager.Instance.Location.childCount; i++)
             {
-                Transform curTr = Bramero.Location.LocationManager.Instance.Location.GetChild(i);
+                Transform curTr = LocationManager.Instance.Location.GetChild(i);
                 // Если имя нашодного совпадает с тем что мы ищем делаем рандомное изменение поворота
                 if (curTr.name == findName)
                 {
@@ -1396,9 +1392,9 @@ public class LocationEditor : MonoBehaviour
                 {
                     string findName = Selected.parent.name;
                     // Пробегаем по всем обьектам на сцене на манер сделать группу одинаковой у всех схожих
-                    for (int i = 0; i < Bramero.Location.LocationManager.Instance.Location.childCount; i++)
+                    for (int i = 0; i < LocationManager.Instance.Location.childCount; i++)
                     {
-                        Transform curTr = Bramero.Location.LocationManager.Instance.Location.GetChild(i);
+                        Transform curTr = LocationManager.Instance.Location.GetChild(i);
                         // Если имя нашодного совпадает с тем что мы ищем делаем рандомное изменение спрайта
                         if (curTr.name == findName)
                         {
@@ -1459,9 +1455,9 @@ public class LocationEditor : MonoBehaviour
     public void SaveToFile()
     {
         List<CheckEntity> lst = new List<CheckEntity>();
-        for (int i = 0; i < Bramero.Location.LocationManager.Instance.Location.childCount; i++)
+        for (int i = 0; i < LocationManager.Instance.Location.childCount; i++)
         {
-            GameObject tempGo = Bramero.Location.LocationManager.Instance.Location.GetChild(i).gameObject;
+            GameObject tempGo = LocationManager.Instance.Location.GetChild(i).gameObject;
 
             Transform child = tempGo.transform.Find("spr");
             Color tempCol = Color.white;
@@ -1518,11 +1514,11 @@ public class LocationEditor : MonoBehaviour
 
         // Step count and the task dictionary are stored alongside the objects, so the values
         // edited in OnGUI go to the file only through this call.
-        LocationEntity entity = new LocationEntity(lst, Bramero.Location.LocationManager.Instance.MaxCountSteps, Bramero.Location.LocationManager.Instance.Task);
+        LocationEntity entity = new LocationEntity(lst, LocationManager.Instance.MaxCountSteps, LocationManager.Instance.Task);
 
 
         BinaryFormatter binf = new BinaryFormatter();
-        string nameLoc = Bramero.Location.LocationManager.Instance.GetPathBaseLocation() + "Location" + Bramero.Location.LocationManager.Instance.NumLocation + ".dat";
+        string nameLoc = LocationManager.Instance.GetPathBaseLocation() + "Location" + LocationManager.Instance.NumLocation + ".dat";
         using (Stream ssaveFile = new FileStream(nameLoc, FileMode.Create, FileAccess.Write, FileShare.None))
         {
             binf.Serialize(ssaveFile, entity);

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
-using AssemblyCSharp;
 
 public class LocationManager : AresBehaviour<LocationManager>
 {

@@ -1,0 +1,7 @@
+/// <summary>
+/// Indices of SoundManager.arClips.
+/// </summary>
+public enum GameSound
+{
+	ClickStone = 33
+}
