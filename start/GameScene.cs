@@ -46,7 +46,7 @@ public static partial class GameScene
 		Kit.Add<LocationManager>("LocationManager");
 		Kit.Add<LanveriaDebug>("LanveriaDebug");
 
-		var splashParent = Kit.Ui("Splash", Canvas);
+		var splashParent = Kit.Ui("Splash", null);
 		var splash = Kit.Ui("SplashManager", splashParent.transform);
 		Kit.Img("Background", splash.transform).color = Color.black;
 		Kit.Img("Image", splash.transform);

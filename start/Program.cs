@@ -130,10 +130,16 @@ public static class Program
 				if (c is Button) sb.AppendLine("button " + go.name);
 				else if (c is Text && ((Text)c).text.Length > 0) sb.AppendLine("text " + Path(go.transform) + ": " + ((Text)c).text);
 				else if (c is InputField) sb.AppendLine("field " + go.name + ": " + ((InputField)c).text);
+				else if (c is Image && ((Image)c).sprite != null && ((Image)c).sprite.texture != null && ((Image)c).sprite.texture.width > 1)
+				{
+					var tex = ((Image)c).sprite.texture;
+					sb.AppendLine("image " + Path(go.transform) + ": " + tex.width + "x" + tex.height + " alpha " + ((Image)c).color.a.ToString("0.##", CultureInfo.InvariantCulture));
+				}
 				else if (c is Slider) sb.AppendLine("slider " + go.name + ": " + ((Slider)c).value.ToString(CultureInfo.InvariantCulture));
 			}
 		}
 		foreach (var control in GUI.lastControls) sb.AppendLine("gui " + control);
+		if (Time.timeScale != 1f) sb.AppendLine("time scale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
 		Console.Write(sb.ToString());
 	}
 }
