@@ -42,8 +42,8 @@ public class DialogManager : AresBehaviour<DialogManager>
 	/// </summary>
 	/// <param name="qMessage">Сообщения</param>
 	/// <param name="firstManArrow">Указатель для персонажа справа</param>
-	/// <param name="secondManArrow">Указатель для персонажа слева</param>
-	/// <param name="IndexPositionWindow">Позиция окна диалога :0 для нижнего левого угла 1 для верхнего левого угла 2 для нижнего центра 3 для верхнего центра 4 для нижнего правого угла 5 для верхнего правого угла</param>
+	/// <param name="hookTransform">Указатель для персонажа слева</param>
+	/// <param name="bubbleDirection">Позиция окна диалога :0 для нижнего левого угла 1 для верхнего левого угла 2 для нижнего центра 3 для верхнего центра 4 для нижнего правого угла 5 для верхнего правого угла</param>
 	public void Init(QuestManager.QuestData.QMessage[] qMessage, Vector3 firstManArrow, Vector3 hookTransform, int bubbleDirection, MoveControler.Stop callBack = null)
 	{
 		AresBehaviour<CityPanel>.Instance.UpdatePlayButton(false);
@@ -55,7 +55,7 @@ public class DialogManager : AresBehaviour<DialogManager>
 		CB = callBack;
 		FirstManArrow = firstManArrow;
 		SecondManArrow = hookTransform;
-		// IndexPositionWindow indexes DialogWindowPosition, so it must lie in 0..5 as listed in
+		// bubbleDirection indexes DialogWindowPosition, so it must lie in 0..5 as listed in
 		// the summary or the lookup throws.
 		DialogWindow.transform.position = AresBehaviour<FXCamera>.Instance.ConvertWindowPosition(AresBehaviour<HoldPositions>.Instance.DialogWindowPosition[bubbleDirection]);
 		DialogWindow.SetActive(true);

@@ -12,14 +12,6 @@ public class SkillPanel : AresBehaviour<SkillPanel>
 	private static readonly SkillType[] arSkillTypes = { SkillType.Explosive, SkillType.Axe, SkillType.Speed, SkillType.Dragon, SkillType.ChangePlace };
 
 	/// <summary>
-	/// Button handler; nameSkill is a SkillType name, the same as the button's.
-	/// </summary>
-	public void PressSkill(string nameSkill)
-	{
-		AresBehaviour<SkillManager>.Instance.ActivatedSkill((SkillType)Enum.Parse(typeof(SkillType), nameSkill));
-	}
-
-	/// <summary>
 	/// All skills but Speed need the match-3 board, so their buttons are shown only while it is
 	/// open.
 	/// </summary>
