@@ -16,6 +16,8 @@ public static partial class GameScene
 		Canvas = Kit.Ui("Canvas", null).transform;
 		BuildCore();
 		BuildMenu();
+		BuildCity();
+		BuildEditor();
 	}
 
 	static void BuildCore()
@@ -25,8 +27,8 @@ public static partial class GameScene
 		Kit.Add<Camera>(mainCamera);
 		var cityCamera = Kit.Obj("CityCamera");
 		Kit.Add<Camera>(cityCamera, c => c.enabled = false);
-		Kit.Add<CityCamera>(cityCamera, c => c.enabled = false);
-		Kit.Add<CityCameraOptions>(cityCamera);
+		Kit.Add<CityCamera>(cityCamera, c => { c.enabled = false; c.offsetCamera = new Vector3(0f, 20f, -20f); });
+		Kit.Add<CityCameraOptions>(cityCamera, o => { o.MinX = 15f; o.MaxX = 85f; o.MinZ = -10f; o.MaxZ = 50f; });
 		var fx = Kit.Obj("FXCamera", null, true, new Vector3(0f, 0f, -100f));
 		Kit.Add<Camera>(fx);
 		Kit.Add<FXCamera>(fx);
@@ -42,6 +44,9 @@ public static partial class GameScene
 		var options = Kit.Obj("GameOptions");
 		Kit.Add<PlayerOptions>(options);
 		Kit.Add<CameraOptions>(options);
+		Kit.Add<GuiOptions>(options);
+		Kit.Add<TileOptions>(options);
+		Kit.Add<Bonuses>(options);
 		Kit.Add<PlayerManager>("PlayerManager");
 		Kit.Add<LocationManager>("LocationManager");
 		Kit.Add<LanveriaDebug>("LanveriaDebug");
@@ -67,7 +72,7 @@ public static partial class GameScene
 			c.arQuestСave = new QuetsСave[0];
 			c.arIcoQuestСave = new Sprite[0];
 		});
-		var city = Kit.Ui("CityPanel", gui.transform, false);
+		var city = Kit.Ui("CityPanel", gui.transform);
 		Kit.Add<GUI_main>(gui, g =>
 		{
 			g.CavePanelObj = cave;
@@ -79,5 +84,6 @@ public static partial class GameScene
 		var black = Kit.Img("BlackWindow", loader.transform, false);
 		black.color = Color.black;
 		Kit.Add<Loader>(loader, l => l.instBlackWindow = black);
+		Kit.Add<HeroController>("Hero");
 	}
 }

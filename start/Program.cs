@@ -30,7 +30,7 @@ public static class Program
 
 	public static void Load(string scene)
 	{
-		Engine.sceneBuilder = name => GameScene.Build();
+		Engine.sceneBuilder = name => { if (name == Match3EditorScene.Name) Match3EditorScene.Build(); else GameScene.Build(); };
 		Engine.pendingLevel = scene;
 		Engine.LoadLevelNow();
 		Engine.Frame();

@@ -103,7 +103,7 @@ namespace UnityEngine
 		{
 			int id = current.Count;
 			Record("button", text, position);
-			if (passClick != null && passClick == text)
+			if (passClick != null && passClick == text.Trim())
 			{
 				passClick = null;
 				pendingClickUnconsumed = false;

@@ -384,7 +384,11 @@ namespace UnityEngine
 				foreach (var e in (IList)v) nl.Add(CopyValue(e, map, depth + 1));
 				return nl;
 			}
-			if (!type.IsSerializable || v is Delegate) return v;
+			var d = v as Delegate;
+			Object target;
+			// A listener on an object of the cloned hierarchy calls that object's clone, as Unity's persistent listeners do.
+			if (d != null && d.Target is Object && map.TryGetValue((Object)d.Target, out target)) return Delegate.CreateDelegate(type, target, d.Method);
+			if (!type.IsSerializable || d != null) return v;
 			var copy = Activator.CreateInstance(type, true);
 			for (var t = type; t != null && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -1,0 +1,203 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 5 to 8 and 13: the city's quest groups, buying quests, essence and trade, the camera, the saved profile.</summary>
+public class CityTests
+{
+	const string NewProfile = "wait 12\ntype NameField Ann\nclick NameOk\nclick ProfilesOk\n";
+	const string Click = "down 0\nup 0\n";
+	// From Play to group 3 (the walk and the three lines of group 2), then to group 6 (the slot, the bird, group 5's two lines).
+	const string ToGroup3 = "click Play\nwait 9\n" + Click + Click + Click + "wait 1\n";
+	const string ToGroup6 = ToGroup3 + "click Button_Q_Slot\nwait 6\n" + Click + Click + "wait 1\n";
+	const string Continue = "wait 12\nclick Play\nwait 2\n";
+
+	static string SaveFile(Session s) { return Path.Combine(s.SaveFolder, "Ann", "ProgressAnn.dat"); }
+
+	static PlayerEntity Load(Session s)
+	{
+		using (var f = File.OpenRead(SaveFile(s))) return (PlayerEntity)new BinaryFormatter().Deserialize(f);
+	}
+
+	static void Write(Session s, object save)
+	{
+		using (var f = File.Create(SaveFile(s))) new BinaryFormatter().Serialize(f, save);
+	}
+
+	static void Edit(Session s, Action<PlayerEntity> change)
+	{
+		var p = Load(s);
+		change(p);
+		Write(s, p);
+	}
+
+	[Fact]
+	public void PlayWalksTheHeroineThroughDialogsSlotsAndTheBird()
+	{
+		using (var s = new Session())
+		{
+			var o = s.Run(NewProfile + "click Play\nwait 1\nshow\nwait 8\nshow\n" + Click + Click + Click + "show\n" + Click
+				+ "click Button_Q_Slot\nwait 6\nshow\nquit\n");
+			var parts = o.Split(new[] { "> show" }, StringSplitOptions.None);
+			Assert.DoesNotContain("tmMessage", parts[1]);
+			Assert.Contains("tmMessage: What a quiet town.", parts[2]);
+			Assert.Contains("tmMessage: Quests cost gold.", parts[3]);
+			Assert.Contains("QuestSlot(Clone)/tmCount: 400", parts[3]);
+			// The dialog's callback opened group 3 once; the extra click only closed the help line.
+			Assert.Single(Regex.Matches(o, "Warning: 3\n"));
+			Assert.DoesNotContain("Warning: 4", parts[3].Substring(0, parts[3].IndexOf("> click Button_Q_Slot")));
+			Assert.Contains("Warning: 5", parts[3]);
+			Assert.Contains("tmMessage: A bird brought word", parts[4]);
+		}
+	}
+
+	[Fact]
+	public void BuyingPaysRecordsTheQuestAndOpensTheNextGroupOnlyWhenEverySlotIsDone()
+	{
+		using (var s = new Session())
+		{
+			var o = s.Run(NewProfile + ToGroup6 + "click Button_Q_Slot\nshow\nclick Button_Q_Slot\nwait 1\nquit\n");
+			int second = o.LastIndexOf("> click Button_Q_Slot");
+			Assert.Contains("Money: 3400", o.Substring(0, second));
+			Assert.Contains("tmCount: 900", o.Substring(0, second));
+			Assert.DoesNotContain("Warning: 7", o.Substring(0, second));
+			Assert.Contains("Warning: 7", o.Substring(second));
+			var save = Load(s);
+			Assert.Equal(2500, save.Gold);
+			Assert.Equal(7, save.Group);
+			Assert.Equal(new[] { 1 }, save.lstCompletedQuest[2]);
+			Assert.Equal(new[] { 1, 2 }, save.lstCompletedQuest[5]);
+		}
+	}
+
+	[Fact]
+	public void WithoutEnoughGoldTheHelpShowsAndNothingChanges()
+	{
+		using (var s = new Session())
+		{
+			s.Run(NewProfile + ToGroup3 + "quit\n");
+			Edit(s, p => p.Gold = 100);
+			var o = s.Run(Continue + "click Button_Q_Slot\nwait 1\nshow\nclick HelpNext\nshow\nquit\n");
+			var shows = o.Split(new[] { "> show" }, StringSplitOptions.None);
+			Assert.Contains("tmMessage: Not enough gold for this quest.", shows[1]);
+			Assert.Contains("Money: 100", shows[1]);
+			Assert.Contains("tmCount: 400", shows[1]);
+			Assert.DoesNotContain("Not enough gold", shows[2]);
+			Assert.DoesNotContain("Warning: 4", o);
+			var save = Load(s);
+			Assert.Equal(100, save.Gold);
+			Assert.Empty(save.lstCompletedQuest[2]);
+		}
+	}
+
+	[Fact]
+	public void AnAnimalGivesEssenceEveryTwoMinutesAndTradeSwapsItForGold()
+	{
+		using (var s = new Session())
+		{
+			s.Run(NewProfile + "quit\n");
+			Edit(s, p => { p.Group = 16; p.Animals.Add("BabyBird"); p.Essence = 15; });
+			var o = s.Run(Continue + "show\nclick TradeButton\nwait 3.1\nclick TradeGold\nclick TradeGoldx10\nclick TradeGold\nshow\nclick TradeClose\n"
+				+ "wait 113\nshow\nwait 5\nshow\nclick ButtonCollect\nwait 1\nshow\nclick Menu\nclick OptionsMainMenu\nwait 1\nquit\n");
+			var shows = o.Split(new[] { "> show" }, StringSplitOptions.None);
+			Assert.Contains("tmTime: 1:59", shows[1]);
+			Assert.Contains("Essence: 15", shows[1]);
+			// One swap of 10 essence for 100 gold; the tenfold swap and a second swap are refused.
+			Assert.Contains("Money: 4500", shows[2]);
+			Assert.Contains("Essence: 5", shows[2]);
+			Assert.Contains("tmTime: 0:03", shows[3]);
+			Assert.Contains("Button_text: Animals: 1", shows[4]);
+			Assert.Contains("Essence: 6", shows[5]);
+			Assert.Contains("tmTime: 1:59", shows[5]);
+			var save = Load(s);
+			Assert.Equal(6, save.Essence);
+			Assert.Equal(4500, save.Gold);
+			Assert.Equal(new[] { "BabyBird" }, save.Animals);
+		}
+	}
+
+	static void Run(string commands)
+	{
+		foreach (var line in commands.Split('\n')) Program.Run(line);
+	}
+
+	[Fact]
+	public void TheCameraMovesWithKeysAndDragAndFollowsTheHeroineOnATask()
+	{
+		using (var s = new Session())
+		{
+			s.Run(NewProfile + "quit\n");
+			Edit(s, p => p.Group = 11);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(s.Home, "config"));
+			Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", s.PrefsFile);
+			try
+			{
+				Program.Load(GameScene.Name);
+				Run(Continue + "mouse 640 360");
+				var camera = GameObject.Find("CityCamera").transform;
+				var start = camera.position;
+				Run("hold D\nwait 1\nrelease D");
+				Assert.InRange(camera.position.x - start.x, 19f, 21f);
+				Assert.Equal(start.z, camera.position.z);
+				var x = camera.position.x;
+				Run("mouse 440 360\ndown 0\nmouse 340 360\nup 0\nwait 1");
+				Assert.InRange(camera.position.x - x, 8f, 9f);
+				Run("click Button_Q_Slot\nwait 10");
+				Assert.InRange(Vector3.Distance(new Vector3(25f, 0.1f, 16.5f), GameObject.Find("CityGirlHero").transform.position), 0f, 0.1f);
+				Assert.InRange(camera.position.x, 20f, 35f);
+				Assert.NotNull(GameObject.Find("FlyIco(Clone)"));
+				Assert.Equal(new[] { 1 }, PlayerManager.Instance.PlayerData.lstCompletedQuest[10]);
+				Assert.Empty(Engine.exceptions);
+			}
+			finally
+			{
+				Engine.Shutdown();
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+				Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", null);
+			}
+		}
+	}
+
+	[Fact]
+	public void ASecondSessionContinuesWithTheSavedGoldGroupAndQuests()
+	{
+		using (var s = new Session())
+		{
+			s.Run(NewProfile + ToGroup6 + "click Button_Q_Slot\nquit\n");
+			var o = s.Run(Continue + "show\nquit\n");
+			Assert.Contains("Warning: 6", o);
+			Assert.Contains("Money: 3400", o);
+			Assert.Contains("tmCount: 900", o);
+			Assert.DoesNotContain("tmCount: 600", o);
+		}
+	}
+
+	[Serializable]
+	public class Foreign
+	{
+		public string Marker;
+
+		[OnDeserialized]
+		void Ran(StreamingContext context) { File.WriteAllText(Marker, "ran"); }
+	}
+
+	[Fact]
+	public void TheSaveBinderRefusesATypeFromOutsideTheGame()
+	{
+		using (var s = new Session())
+		{
+			s.Run(NewProfile + "quit\n");
+			var marker = Path.Combine(s.Home, "marker");
+			Write(s, new Foreign { Marker = marker });
+			var o = s.Run(Continue + "show\nquit\n");
+			Assert.False(File.Exists(marker));
+			Assert.Contains("Warning: NewSave", o);
+			Assert.Contains("Money: 4400", o);
+			Assert.Equal(4400, Load(s).Gold);
+		}
+	}
+}
