@@ -40,11 +40,13 @@ public class MenuTests
 	{
 		using (var s = new Session())
 		{
-			var output = s.Run(NewProfile + "click ProfilesOk\nclick Options\nshow\ntype MusicSlider 0.5\ntype SoundSlider 0.25\nup 0\n"
+			var output = s.Run(NewProfile + "click ProfilesOk\nclick Play\nwait 9\nclick Menu\nshow\ntype MusicSlider 0.5\ntype SoundSlider 0.25\nup 0\n"
 				+ "click Cursor\nhold LeftAlt\nkey Return\nrelease LeftAlt\nclick OptionsMainMenu\nwait 1\nshow\nquit\n");
 			Assert.Contains("time scale 0", output);
 			Assert.Equal(1, Count(output, "time scale"));
-			Assert.Contains("tmPlayerName: Ann", output.Substring(output.LastIndexOf("> show")));
+			var menu = output.Substring(output.LastIndexOf("> show"));
+			Assert.Contains("tmPlayerName: Ann", menu);
+			Assert.DoesNotContain("button Menu", menu);
 			var prefs = File.ReadAllText(s.PrefsFile);
 			Assert.Contains("Music\tf:0.5", prefs);
 			Assert.Contains("Sound\tf:0.25", prefs);
