@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The location editor (profile Editor) and what a location reaches: the location elements that
-/// Resources.LoadAll returns, LocationManager's parents, and the cave objects a location load calls.
+/// Resources.LoadAll returns and LocationManager's parents.
 /// </summary>
 public static partial class GameScene
 {
@@ -57,7 +57,6 @@ public static partial class GameScene
 			l.instSelected = marker;
 			l.tmSelectedobject = Kit.Label("tmSelectedobject", editor.transform);
 		}, editor.transform);
-		BuildCaveBase(lm);
 	}
 
 	/// <summary>
@@ -90,42 +89,5 @@ public static partial class GameScene
 		if (name == "Chisel_bonus1")
 			Kit.Obj("Shadow 1", e.transform);
 		return e;
-	}
-
-	/// <summary>
-	/// The cave objects that loading a location calls on (the caves' part of the scene grows from these):
-	/// the heroine, the cave camera, the fork arrows, the task markers, TileManager, skills and options.
-	/// </summary>
-	static void BuildCaveBase(LocationManager lm)
-	{
-		var hero = GameObject.Find("Hero").GetComponent<HeroController>();
-		Kit.Obj("Girl_hero_core", hero.transform).AddComponent<Animator>();
-		hero.FXSpeedAcceleration = Kit.Obj("FXSpeedAcceleration", hero.transform, false);
-		hero.FXLanding = Kit.Prefab("FXLanding");
-		GameObject.Find("Main Camera").AddComponent<CameraControler>();
-		lm.arArrows = new GameObject[4];
-		for (int i = 0; i < 4; i++)
-		{
-			var arrow = lm.arArrows[i] = Kit.Obj("Arrow" + (i + 1), null, false);
-			Kit.Spr("ico", arrow.transform);
-			Kit.Box(arrow, Vector3.one);
-			Kit.Add<OnMouseControler>(arrow, o => { o.Arrow = i + 1; o.sprites = new[] { Kit.Blank("Arrow"), Kit.Blank("ArrowDown") }; });
-		}
-		var cave = GameObject.Find("CavePanel").GetComponent<CavePanel>();
-		cave.arQuestСave = new QuetsСave[3];
-		for (int i = 0; i < 3; i++)
-		{
-			var marker = Kit.Ui("QuetsСave" + i, cave.transform.Find("par"));
-			Kit.Label("tmCount", marker.transform);
-			Kit.Img("Ico", marker.transform);
-			cave.arQuestСave[i] = marker.AddComponent<QuetsСave>();
-		}
-		Kit.Add<TileManager>("TileManager", t => t.arTiles = Match3EditorScene.Tiles());
-		Kit.Add<SkillManager>("SkillManager");
-		Kit.Add<SkillPanel>("SkillPanel", null, GameObject.Find("GUI_main").transform);
-		var options = Kit.Obj("CaveOptions");
-		Kit.Add<HeroOptions>(options);
-		Kit.Add<SkillOptions>(options);
-		Kit.Add<LocationOptions>(options);
 	}
 }

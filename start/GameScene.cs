@@ -18,6 +18,8 @@ public static partial class GameScene
 		BuildMenu();
 		BuildCity();
 		BuildEditor();
+		BuildCave();
+		BuildMatch3();
 	}
 
 	static void BuildCore()

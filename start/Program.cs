@@ -119,6 +119,19 @@ public static class Program
 
 	static string Path(Transform t) { return t.parent == null ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name; }
 
+	/// <summary>The sprites an object shows, its children's included, joined by "+".</summary>
+	static string Sprites(Transform t)
+	{
+		var r = t.GetComponent<SpriteRenderer>();
+		string s = r != null && r.sprite != null && t.gameObject.activeInHierarchy ? r.sprite.name : "";
+		for (int i = 0; i < t.childCount; i++)
+		{
+			string child = Sprites(t.GetChild(i));
+			if (child.Length > 0) s += (s.Length > 0 ? "+" : "") + child;
+		}
+		return s;
+	}
+
 	public static void Show()
 	{
 		var sb = new StringBuilder();
@@ -136,6 +149,12 @@ public static class Program
 					sb.AppendLine("image " + Path(go.transform) + ": " + tex.width + "x" + tex.height + " alpha " + ((Image)c).color.a.ToString("0.##", CultureInfo.InvariantCulture));
 				}
 				else if (c is Slider) sb.AppendLine("slider " + go.name + ": " + ((Slider)c).value.ToString(CultureInfo.InvariantCulture));
+				else if (c is BoxCollider && Camera.main != null && Sprites(go.transform).Length > 0)
+				{
+					var p = Camera.main.WorldToScreenPoint(go.transform.position);
+					if (p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height)
+						sb.AppendLine("sprite " + Path(go.transform) + ": " + Sprites(go.transform) + " at " + Math.Round(p.x) + " " + Math.Round(p.y));
+				}
 			}
 		}
 		foreach (var control in GUI.lastControls) sb.AppendLine("gui " + control);

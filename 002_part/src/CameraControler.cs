@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Cave camera: glides to the heroine's next point, to the match-3 board beside an obstacle, or to
+/// Cave camera: glides to the heroine's next point, to the match-3 board beside an obstacle (and opens it), or to
 /// a target that a quest door shows, and calls back on arrival.
 /// </summary>
 public class CameraControler : AresBehaviour<CameraControler>
@@ -20,6 +20,7 @@ public class CameraControler : AresBehaviour<CameraControler>
 	Vector3? Target;
 	float Speed = 1;
 	MoveControler.Stop CallBack;
+	bool OpenBoard;
 
 	/// <summary>
 	/// Center and Target aim at the point itself. Left, Right, Up and Down aim at the middle of the
@@ -35,6 +36,8 @@ public class CameraControler : AresBehaviour<CameraControler>
 		pos.z = transform.position.z;
 		Speed = speed;
 		CallBack = callBack;
+		// A glide to the side of an obstacle ends by opening the obstacle's board.
+		OpenBoard = type >= DirectionType.Right && type <= DirectionType.Up;
 		if (teleport)
 		{
 			transform.position = pos;
@@ -89,5 +92,7 @@ public class CameraControler : AresBehaviour<CameraControler>
 		CallBack = null;
 		if (cb != null)
 			cb();
+		if (OpenBoard && !AresBehaviour<TileManager>.Instance.OpenGame)
+			AresBehaviour<TileManager>.Instance.Init(AresBehaviour<TileOptions>.Instance.NumberMatch3Location);
 	}
 }

@@ -738,6 +738,7 @@ public class HeroController : BrameroBehaviour<HeroController>
         {
             case "Chisel_bonus1":
             case "Coin_bonus1":
+            case "Turns_bonus1":
                 {
                     if (EditorGame.Instance == null)
                     {

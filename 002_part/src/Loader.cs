@@ -145,12 +145,12 @@ public class Loader : AresBehaviour<Loader>
 	
 	private IEnumerator InitRoutine()
 	{
+		HelpManager.Instance.Init();
 		// Editor and LanveriaCaveOnly profiles skip the city set-up and go straight to the start
 		// cave.
 		if (PlayerOptions.Instance.playerName != PlayerName.Editor.ToString() && 
 		    PlayerOptions.Instance.playerName != PlayerName.LanveriaCaveOnly.ToString())
 		{
-			HelpManager.Instance.Init();
 			PathManager.Instance.Init();
 			CityGirlHero.Instance.Init();
 			// CityPanel is initialised a frame after the other managers.

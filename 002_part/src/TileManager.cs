@@ -1147,7 +1147,7 @@ public class TileManager : AresBehaviour<TileManager>
                         // Dragging a universal tile onto a non-universal tile uses a step. The
                         // swap runs only if the target is a direct neighbour; the 1.3 limit allows
                         // one cell apart but not a diagonal. The universal copies the target 0.4 s
-                        // after the swap.
+                        // after the swap, which is forced so it cannot turn back once the copy is made.
                         if (firstCheck.BonusType == TileType.Universal && secondCheck.BonusType != TileType.Universal)
                         {
                             AresBehaviour<PlayerManager>.Instance.StepActivatedifCorrect(-1);
@@ -1155,7 +1155,7 @@ public class TileManager : AresBehaviour<TileManager>
                             {
                                 if (Vector3.Distance(firstCheck.Position, secondCheck.Position) < 1.3f)
                                 {
-                                    ChangePositions(Tile, hit.transform);
+                                    ChangePositions(Tile, hit.transform, true);
                                     var scaler = Tile.gameObject.GetComponent<Scaler>();
                                     if (scaler != null)
                                         scaler.Clear();
@@ -1824,10 +1824,6 @@ public class TileManager : AresBehaviour<TileManager>
 
             if (isPlayerMatch(lstCombination[i]))
             {
-                // The touches are cleared so later cascades in this same pass are not counted as
-                // player matches.
-                arTouchesPosition[0] = Vector3.zero;
-                arTouchesPosition[1] = Vector3.zero;
                 DragonShot();
                 if (Level != null && Level.UnderlayMode)
                 {
@@ -1861,6 +1857,13 @@ public class TileManager : AresBehaviour<TileManager>
                         break;
                     }
                 }
+            }
+            if (isPlayerMatch(lstCombination[i]))
+            {
+                // The touches are cleared so later cascades in this same pass are not counted as
+                // player matches.
+                arTouchesPosition[0] = Vector3.zero;
+                arTouchesPosition[1] = Vector3.zero;
             }
             int iii = 0;
             for (int j = 0; j < lstBonus.Count; j++)
@@ -1897,7 +1900,6 @@ public class TileManager : AresBehaviour<TileManager>
                 TileCheck th = lstCombination[i][j];
                 if (th.Tile != null)
                 {
-                    TileDestroyed();
                     StartCoroutine(DestroyObstacle(th.Obstacle, AresBehaviour<TileOptions>.Instance.DestroUnderlayDelay));
                     th.Obstacle = null;
                     // A cell that receives a bonus keeps its tile, and only its obstacle is
@@ -2258,6 +2260,7 @@ public class TileManager : AresBehaviour<TileManager>
         tileCheck.Tile = GameObject.Instantiate(tileCheck.NeiborForColorBombAndUniversal.Tile);
         tileCheck.Tile.transform.parent = transform;
         tileCheck.Tile.transform.position = tileCheck.Position;
+        tileCheck.Tile.name = tileCheck.Name;
         var s = tileCheck.Tile.GetComponent<Scaler>();
         if (s != null)
         {

@@ -139,16 +139,23 @@ namespace UnityEngine
 			foreach (var b in snapshot) if (b.started && Live(b)) Send(b, "Update");
 			foreach (var b in snapshot) RunCoroutines(b, false);
 			foreach (var b in snapshot) if (b.started && Live(b)) Send(b, "LateUpdate");
+			DestroyDue();
 			GUI.BeginPass();
 			foreach (var b in behaviours.ToArray()) if (b.started && Live(b)) Send(b, "OnGUI");
 			GUI.EndPass();
 			phase = Phase.EndOfFrame;
 			foreach (var b in behaviours.ToArray()) RunCoroutines(b, true);
-			foreach (var d in pendingDestroy.ToArray())
-				if (d.Value <= Time.m_Time) { pendingDestroy.Remove(d); DestroyNow(d.Key); }
+			DestroyDue();
 			phase = Phase.Idle;
 			Input.EndFrame();
 			if (pendingLevel != null) LoadLevelNow();
+		}
+
+		/// <summary>As Unity does: after the Update loop (before rendering, so before WaitForEndOfFrame), and after the frame.</summary>
+		static void DestroyDue()
+		{
+			foreach (var d in pendingDestroy.ToArray())
+				if (d.Value <= Time.m_Time) { pendingDestroy.Remove(d); DestroyNow(d.Key); }
 		}
 
 		internal static void Run(float seconds)

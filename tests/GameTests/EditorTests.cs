@@ -18,14 +18,14 @@ public class EditorTests
 	}
 
 	/// <summary>Runs the start on the session's own copy of Assets, so the editors leave the shipped files alone.</summary>
-	static string Run(Session s, string commands, string scene = null)
+	internal static string Run(Session s, string commands, string scene = null)
 	{
 		Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Assets(s));
 		try { return s.Run(commands, scene); }
 		finally { Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null); }
 	}
 
-	static string Assets(Session s)
+	internal static string Assets(Session s)
 	{
 		string to = Path.Combine(s.Home, "Assets"), from = AppDomain.CurrentDomain.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(from, "Assets"))) from = Path.GetDirectoryName(from.TrimEnd('/'));
