@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A fireball of the Dragon skill: flies from the dragon to its cell at Speed units per second and
-/// destroys the tile there.
+/// destroys the tile there. FlyRocket flies the same way from the heroine.
 /// </summary>
 public class FlyFireBool : MonoBehaviour
 {
@@ -44,8 +44,13 @@ public class FlyFireBool : MonoBehaviour
 		isFly = false;
 		TileManager tm = AresBehaviour<TileManager>.Instance;
 		if (tm.arTileCheks != null && Target.Tile != null)
-			tm.DestroyTileIfCorrect(Target);
+			HitTile(tm, Target);
 		tm.DelayObjects(false);
 		Destroy(gameObject);
+	}
+
+	protected virtual void HitTile(TileManager tm, TileCheck target)
+	{
+		tm.DestroyTileIfCorrect(target);
 	}
 }

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
+using static Session;
 
 /// <summary>Jobs 9, 12 and 13 for locations: walking a cave, finishing it, its state saved per player.</summary>
 public class CaveTests
@@ -23,63 +23,21 @@ public class CaveTests
 	static readonly string Walk2 = Enter + "show\ngui Show\ngui m3Complete\nwait 3\nshow\n" + At(640, 432) + "wait 7\nshow\n" + At(712, 360)
 		+ "wait 3\ngui m3Complete\nwait 3\nshow\n";
 
-	static string Ann(Session s, string file) { return Path.Combine(s.SaveFolder, "Ann", file); }
-
-	static T Read<T>(string file)
-	{
-		using (var f = File.OpenRead(file)) return (T)new BinaryFormatter().Deserialize(f);
-	}
-
-	static void Write(string file, object data)
-	{
-		using (var f = File.Create(file)) new BinaryFormatter().Serialize(f, data);
-	}
-
 	/// <summary>Sets Ann's saved location; past group 15 the city has its Play button.</summary>
 	static void Profile(Session s, string location = "1")
 	{
-		if (!File.Exists(Ann(s, "ProgressAnn.dat"))) s.Run(NewProfile);
-		var p = Read<PlayerEntity>(Ann(s, "ProgressAnn.dat"));
-		p.Group = 16;
-		p.NumberLocation = location;
-		Write(Ann(s, "ProgressAnn.dat"), p);
+		if (!File.Exists(s.Ann())) s.Run(NewProfile);
+		s.EditSave(p => { p.Group = 16; p.NumberLocation = location; });
 	}
 
 	/// <summary>Ann's own copy of location 1, from elements given as "Name x y".</summary>
 	static void Location(Session s, params string[] elements)
 	{
-		Write(Ann(s, "Ann1.dat"), new LocationEntity(elements.Select(e => e.Split(' ')).Select(e => new CheckEntity(e[0],
+		Write(s.Ann("Ann1.dat"), new LocationEntity(elements.Select(e => e.Split(' ')).Select(e => new CheckEntity(e[0],
 			new Vector3(int.Parse(e[1]), int.Parse(e[2]), e[0] == "Road" ? 0f : -0.1f), Vector3.one, Vector3.zero, Color.white, -1, -1, "", -1)).ToList(), 10, null));
 	}
 
 	static string[] Shows(string output) { return output.Split(new[] { "> show" }, StringSplitOptions.None); }
-
-	/// <summary>Runs the start inside the test, with the session's folders, to look into the scene.</summary>
-	static void InProcess(Session s, Action body)
-	{
-		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(s.Home, "config"));
-		Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", s.PrefsFile);
-		PlayerPrefs.Reload();
-		try
-		{
-			Program.Load(GameScene.Name);
-			body();
-			Assert.Empty(Engine.exceptions);
-		}
-		finally
-		{
-			Engine.Shutdown();
-			Engine.exceptions.Clear();
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
-			Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", null);
-			PlayerPrefs.Reload();
-		}
-	}
-
-	static void Run(string commands)
-	{
-		foreach (var line in commands.Split('\n')) if (line.Length > 0) Program.Run(line);
-	}
 
 	[Fact]
 	public void PlayEntersLocation2AndTheHeroineWalksItsRoadToTheStairs()
@@ -116,7 +74,7 @@ public class CaveTests
 			// 2200 points at 0.33 a point; the stairs name location 3, after which the city comes.
 			Assert.Contains("Money: 5136", shows[6]);
 			Assert.Contains("button ButtonPlay", shows[6]);
-			var save = Read<PlayerEntity>(Ann(s, "ProgressAnn.dat"));
+			var save = s.Save();
 			Assert.Equal(new[] { "BabyBird" }, save.Animals);
 			Assert.Equal("3", save.NumberLocation);
 			Assert.Equal(0, save.Score);
@@ -135,10 +93,10 @@ public class CaveTests
 			// Through a secret entrance the steps go on (17 - 2 - 2) instead of being set anew.
 			Assert.Contains("tmLevel: 2", shows[2]);
 			Assert.Contains("tmStepCount: 13", shows[2]);
-			var save = Read<PlayerEntity>(Ann(s, "ProgressAnn.dat"));
+			var save = s.Save();
 			Assert.Equal("2", save.NumberLocation);
 			Assert.Equal(4462, save.Gold);
-			var left = Read<LocationEntity>(Ann(s, "Ann1.dat")).lstCheckEntity.Select(e => e.Name).ToList();
+			var left = Read<LocationEntity>(s.Ann("Ann1.dat")).lstCheckEntity.Select(e => e.Name).ToList();
 			Assert.DoesNotContain("Coin_bonus1", left);
 			Assert.Contains("TreasureСhest", left);
 
@@ -160,11 +118,11 @@ public class CaveTests
 		using (var s = new Session())
 		{
 			Profile(s);
-			InProcess(s, () =>
+			s.InProcess(() =>
 			{
 				PlayerOptions.Instance.useThisStartLocation = true;
 				PlayerOptions.Instance.StartLocation = "3";
-				Run(Enter);
+				Commands(Enter);
 				Assert.Equal("3", LocationManager.Instance.NumLocation);
 				Assert.False(PlayerOptions.Instance.useThisStartLocation);
 			});
@@ -209,9 +167,9 @@ public class CaveTests
 			Location(s, "EntranceLeft 0 0", "Road 0 0", "Road 1 0", "EntranceRight 1 0");
 			Assert.Contains("лишняя точка входа", s.Run(Enter + "quit\n"));
 			Location(s, "EntranceLeft 0 0", "Road 0 0", "Road 1 0", "Road 2 0", "Road 2 1", "Road 2 2", "Road 1 2", "Road 0 2", "Road 0 1");
-			InProcess(s, () =>
+			s.InProcess(() =>
 			{
-				Run(Enter);
+				Commands(Enter);
 				var cells = new List<Vector3>();
 				for (int i = 0; i < 300; i++)
 				{
@@ -233,9 +191,9 @@ public class CaveTests
 		using (var s = new Session())
 		{
 			Profile(s);
-			InProcess(s, () =>
+			s.InProcess(() =>
 			{
-				Run("wait 12\nclick Play\nwait 2");
+				Commands("wait 12\nclick Play\nwait 2");
 				var window = GUI_main.Instance.finish_Level_win.gameObject;
 				// score, gold, coins: 15 points are 4.95 gold, rounded (not cut) to 5; 600 drain 30 a frame into coins of 50 (the last
 				// 47); 30050 drain a three-hundredth, 100, a frame, the rest of 50 adds 17 and a coin carries 2000 (the float sums
@@ -246,7 +204,7 @@ public class CaveTests
 					HeroController.Instance.NumberNextLocation = "3";
 					int gold = PlayerManager.Instance.PlayerData.Gold;
 					GUI_main.Instance.UpdateWindow(WindowType.Finishlevel, true);
-					Run("click FinishLevelOk");
+					Commands("click FinishLevelOk");
 					var coins = new HashSet<GameObject>();
 					while (window.activeSelf)
 					{

@@ -1,10 +1,10 @@
 using System;
 using System.IO;
 using System.Runtime.Serialization;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Session;
 
 /// <summary>Jobs 5 to 8 and 13: the city's quest groups, buying quests, essence and trade, the camera, the saved profile.</summary>
 public class CityTests
@@ -15,25 +15,6 @@ public class CityTests
 	const string ToGroup3 = "click Play\nwait 9\n" + Click + Click + Click + "wait 1\n";
 	const string ToGroup6 = ToGroup3 + "click Button_Q_Slot\nwait 6\n" + Click + Click + "wait 1\n";
 	const string Continue = "wait 12\nclick Play\nwait 2\n";
-
-	static string SaveFile(Session s) { return Path.Combine(s.SaveFolder, "Ann", "ProgressAnn.dat"); }
-
-	static PlayerEntity Load(Session s)
-	{
-		using (var f = File.OpenRead(SaveFile(s))) return (PlayerEntity)new BinaryFormatter().Deserialize(f);
-	}
-
-	static void Write(Session s, object save)
-	{
-		using (var f = File.Create(SaveFile(s))) new BinaryFormatter().Serialize(f, save);
-	}
-
-	static void Edit(Session s, Action<PlayerEntity> change)
-	{
-		var p = Load(s);
-		change(p);
-		Write(s, p);
-	}
 
 	[Fact]
 	public void PlayWalksTheHeroineThroughDialogsSlotsAndTheBird()
@@ -66,7 +47,7 @@ public class CityTests
 			Assert.Contains("tmCount: 900", o.Substring(0, second));
 			Assert.DoesNotContain("Warning: 7", o.Substring(0, second));
 			Assert.Contains("Warning: 7", o.Substring(second));
-			var save = Load(s);
+			var save = s.Save();
 			Assert.Equal(2500, save.Gold);
 			Assert.Equal(7, save.Group);
 			Assert.Equal(new[] { 1 }, save.lstCompletedQuest[2]);
@@ -80,7 +61,7 @@ public class CityTests
 		using (var s = new Session())
 		{
 			s.Run(NewProfile + ToGroup3 + "quit\n");
-			Edit(s, p => p.Gold = 100);
+			s.EditSave(p => p.Gold = 100);
 			var o = s.Run(Continue + "click Button_Q_Slot\nwait 1\nshow\nclick HelpNext\nshow\nquit\n");
 			var shows = o.Split(new[] { "> show" }, StringSplitOptions.None);
 			Assert.Contains("tmMessage: Not enough gold for this quest.", shows[1]);
@@ -88,7 +69,7 @@ public class CityTests
 			Assert.Contains("tmCount: 400", shows[1]);
 			Assert.DoesNotContain("Not enough gold", shows[2]);
 			Assert.DoesNotContain("Warning: 4", o);
-			var save = Load(s);
+			var save = s.Save();
 			Assert.Equal(100, save.Gold);
 			Assert.Empty(save.lstCompletedQuest[2]);
 		}
@@ -100,7 +81,7 @@ public class CityTests
 		using (var s = new Session())
 		{
 			s.Run(NewProfile + "quit\n");
-			Edit(s, p => { p.Group = 16; p.Animals.Add("BabyBird"); p.Essence = 15; });
+			s.EditSave(p => { p.Group = 16; p.Animals.Add("BabyBird"); p.Essence = 15; });
 			var o = s.Run(Continue + "show\nclick TradeButton\nwait 3.1\nclick TradeGold\nclick TradeGoldx10\nclick TradeGold\nshow\nclick TradeClose\n"
 				+ "wait 113\nshow\nwait 5\nshow\nclick ButtonCollect\nwait 1\nshow\nclick Menu\nclick OptionsMainMenu\nwait 1\nquit\n");
 			var shows = o.Split(new[] { "> show" }, StringSplitOptions.None);
@@ -113,16 +94,11 @@ public class CityTests
 			Assert.Contains("Button_text: Animals: 1", shows[4]);
 			Assert.Contains("Essence: 6", shows[5]);
 			Assert.Contains("tmTime: 1:59", shows[5]);
-			var save = Load(s);
+			var save = s.Save();
 			Assert.Equal(6, save.Essence);
 			Assert.Equal(4500, save.Gold);
 			Assert.Equal(new[] { "BabyBird" }, save.Animals);
 		}
-	}
-
-	static void Run(string commands)
-	{
-		foreach (var line in commands.Split('\n')) Program.Run(line);
 	}
 
 	[Fact]
@@ -131,34 +107,24 @@ public class CityTests
 		using (var s = new Session())
 		{
 			s.Run(NewProfile + "quit\n");
-			Edit(s, p => p.Group = 11);
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(s.Home, "config"));
-			Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", s.PrefsFile);
-			try
+			s.EditSave(p => p.Group = 11);
+			s.InProcess(() =>
 			{
-				Program.Load(GameScene.Name);
-				Run(Continue + "mouse 640 360");
+				Commands(Continue + "mouse 640 360");
 				var camera = GameObject.Find("CityCamera").transform;
 				var start = camera.position;
-				Run("hold D\nwait 1\nrelease D");
+				Commands("hold D\nwait 1\nrelease D");
 				Assert.InRange(camera.position.x - start.x, 19f, 21f);
 				Assert.Equal(start.z, camera.position.z);
 				var x = camera.position.x;
-				Run("mouse 440 360\ndown 0\nmouse 340 360\nup 0\nwait 1");
+				Commands("mouse 440 360\ndown 0\nmouse 340 360\nup 0\nwait 1");
 				Assert.InRange(camera.position.x - x, 8f, 9f);
-				Run("click Button_Q_Slot\nwait 10");
+				Commands("click Button_Q_Slot\nwait 10");
 				Assert.InRange(Vector3.Distance(new Vector3(25f, 0.1f, 16.5f), GameObject.Find("CityGirlHero").transform.position), 0f, 0.1f);
 				Assert.InRange(camera.position.x, 20f, 35f);
 				Assert.NotNull(GameObject.Find("FlyIco(Clone)"));
 				Assert.Equal(new[] { 1 }, PlayerManager.Instance.PlayerData.lstCompletedQuest[10]);
-				Assert.Empty(Engine.exceptions);
-			}
-			finally
-			{
-				Engine.Shutdown();
-				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
-				Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", null);
-			}
+			});
 		}
 	}
 
@@ -192,12 +158,12 @@ public class CityTests
 		{
 			s.Run(NewProfile + "quit\n");
 			var marker = Path.Combine(s.Home, "marker");
-			Write(s, new Foreign { Marker = marker });
+			Write(s.Ann(), new Foreign { Marker = marker });
 			var o = s.Run(Continue + "show\nquit\n");
 			Assert.False(File.Exists(marker));
 			Assert.Contains("Warning: NewSave", o);
 			Assert.Contains("Money: 4400", o);
-			Assert.Equal(4400, Load(s).Gold);
+			Assert.Equal(4400, s.Save().Gold);
 		}
 	}
 }

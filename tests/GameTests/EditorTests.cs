@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 /// <summary>Jobs 14 and 15: the location editor (profile Editor) and the match-3 level editor.</summary>
@@ -38,11 +37,7 @@ public class EditorTests
 		return to;
 	}
 
-	static T Read<T>(Session s, string file)
-	{
-		using (var f = File.OpenRead(Path.Combine(Assets(s), "StreamingAssets", file)))
-			return (T)new BinaryFormatter().Deserialize(f);
-	}
+	static T Read<T>(Session s, string file) { return Session.Read<T>(Path.Combine(Assets(s), "StreamingAssets", file)); }
 
 	static List<CheckEntity> Location(Session s, string n) { return Read<LocationEntity>(s, "Locations/Location" + n + ".dat").lstCheckEntity; }
 
@@ -148,8 +143,7 @@ public class EditorTests
 	{
 		using (var s = new Session())
 		{
-			using (var f = File.Create(Path.Combine(Assets(s), "StreamingAssets/BribefenAssets/Match3/Match3.dat")))
-				new BinaryFormatter().Serialize(f, new List<m3Level>());
+			Session.Write(Path.Combine(Assets(s), "StreamingAssets/BribefenAssets/Match3/Match3.dat"), new List<m3Level>());
 			var output = Run(s, "wait 0.2\nclick Blue\n" + At(0, 0) + "gui Save 2\ngui Create\ngui Create\ngui Delete\ngui Clone\nwait 0.02\nshow\nquit\n", Match3EditorScene.Name);
 			Assert.Contains("gui button \"Save 4\"", output);
 			var levels = Levels(s);

@@ -8,6 +8,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Session;
 
 /// <summary>Jobs 10, 11, 16 and 17: the match-3 board at an obstacle, the skills, the debug panel, the help pages; then the board's rules.</summary>
 public class Match3Tests
@@ -26,13 +27,7 @@ public class Match3Tests
 	{
 		var s = new Session();
 		s.Run("wait 12\ntype NameField Ann\nclick NameOk\nclick ProfilesOk\nquit\n");
-		string file = Path.Combine(s.SaveFolder, "Ann", "ProgressAnn.dat");
-		PlayerEntity p;
-		using (var f = File.OpenRead(file)) p = (PlayerEntity)new BinaryFormatter().Deserialize(f);
-		p.Group = 16;
-		p.NumberLocation = "2";
-		p.Essence = essence;
-		using (var f = File.Create(file)) new BinaryFormatter().Serialize(f, p);
+		s.EditSave(p => { p.Group = 16; p.NumberLocation = "2"; p.Essence = essence; });
 		return s;
 	}
 
@@ -41,32 +36,14 @@ public class Match3Tests
 	{
 		using (var s = Ann(essence))
 		{
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(s.Home, "config"));
-			Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", s.PrefsFile);
-			PlayerPrefs.Reload();
 			UnityEngine.Random.InitState(1);
-			try
+			s.InProcess(() =>
 			{
-				Program.Load(GameScene.Name);
-				Run(Enter);
+				Commands(Enter);
 				Assert.NotNull(TileManager.Instance.arTileCheks);
 				body(TileManager.Instance);
-				Assert.Empty(Engine.exceptions);
-			}
-			finally
-			{
-				Engine.Shutdown();
-				Engine.exceptions.Clear();
-				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
-				Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", null);
-				PlayerPrefs.Reload();
-			}
+			});
 		}
-	}
-
-	static void Run(string commands)
-	{
-		foreach (var line in commands.Split('\n')) if (line.Length > 0) Program.Run(line);
 	}
 
 	/// <summary>A click on the cell in column c, row r (row 0 on top).</summary>
@@ -172,7 +149,7 @@ public class Match3Tests
 			for (int i = 0; i < 60 && tm.arTileCheks != null; i++)
 			{
 				// Ten moves in she buys the axe with essence, and its rockets fly to the prison and the underlay left.
-				Run(i == 10 ? "click Axe" : Move(tm) + "wait 2.5");
+				Commands(i == 10 ? "click Axe" : Move(tm) + "wait 2.5");
 				for (int f = 0; i == 10 && f < 180 && !rockets; f++, Engine.Frame()) rockets = GameObject.Find("Rocket(Clone)") != null;
 				bonus |= tm.arTileCheks != null && tm.arTileCheks.Any(row => row.Any(c => c.BonusType != TileType.None));
 			}
@@ -181,7 +158,7 @@ public class Match3Tests
 			Assert.True(rockets);
 			Assert.True(PlayerManager.Instance.PlayerData.Score > score + 600);
 			Assert.Equal("Door1_trigger", door.GetComponent<Animator>().lastTrigger);
-			Run("wait 3");
+			Commands("wait 3");
 			Assert.True(GameObject.Find("Hero").transform.position.x > door.transform.position.x);
 		});
 	}
@@ -194,7 +171,7 @@ public class Match3Tests
 			// A swap that lines up nothing goes back and costs no step.
 			Lay(tm, Three);
 			int steps = LocationManager.Instance.CurCountSteps;
-			Run(At(tm, 0, 0) + At(tm, 1, 0) + "wait 1.5");
+			Commands(At(tm, 0, 0) + At(tm, 1, 0) + "wait 1.5");
 			Assert.Equal(Three, Board(tm));
 			Assert.Equal(steps, LocationManager.Instance.CurCountSteps);
 			// board, swap (column, row, column, row), the cells matched; the bonus lands on the swapped cell of the line
@@ -214,18 +191,18 @@ public class Match3Tests
 			foreach (var c in cases)
 			{
 				Lay(tm, c[0]);
-				Run(At(tm, c[1][0] - '0', c[1][1] - '0') + At(tm, c[1][2] - '0', c[1][3] - '0'));
+				Commands(At(tm, c[1][0] - '0', c[1][1] - '0') + At(tm, c[1][2] - '0', c[1][3] - '0'));
 				Assert.Equal(c[2], Matched(tm));
 				Assert.Equal(steps - 1, LocationManager.Instance.CurCountSteps);
 				steps--;
 			}
 			// Idle, the board pulses the two tiles of a move; with no move left it is reshuffled.
 			var a = Lay(tm, Three);
-			Run("wait 4");
+			Commands("wait 4");
 			Assert.NotNull(a[4][2].Tile.GetComponent<PinPong>());
 			Assert.NotNull(a[4][3].Tile.GetComponent<PinPong>());
 			Lay(tm, Plain);
-			Run("wait 4");
+			Commands("wait 4");
 			Assert.NotEqual(Plain, Board(tm));
 		});
 	}
@@ -253,16 +230,16 @@ public class Match3Tests
 			// A colour bomb swapped with a red clears every red and itself: 6.
 			a = Lay(tm, Plain);
 			a[4][0].TileType = a[4][0].BonusType = TileType.ColorBomb;
-			Run(At(tm, 0, 4) + At(tm, 1, 4));
+			Commands(At(tm, 0, 4) + At(tm, 1, 4));
 			Assert.Equal("BGO-VY/O-VYBG/VYBGO-/BGO-VY/--VYBG", Matched(tm));
 			Assert.Equal(1, PlayerManager.Instance.PlayerData.CountPick);
 			Assert.Equal(6, counted.GetValue(CavePanel.Instance));
 			// A universal swapped with a green turns green, and is a tile like the others after.
 			a = Lay(tm, Plain);
 			a[2][2].TileType = a[2][2].BonusType = TileType.Universal;
-			Run(At(tm, 2, 2) + At(tm, 3, 2) + "wait 1");
+			Commands(At(tm, 2, 2) + At(tm, 3, 2) + "wait 1");
 			Assert.Equal("BGORVY/ORVYBG/VYGGOR/BGORVY/ORVYBG", Board(tm));
-			Run(At(tm, 3, 2));
+			Commands(At(tm, 3, 2));
 			Assert.Equal("4_3", tm.Tile.name);
 		});
 	}
@@ -275,21 +252,21 @@ public class Match3Tests
 			var door = tm.Obstacle;
 			// The line breaks the blockers beside it: one-tier ones and a wall go, a third-tier one drops a tier; the underlay under it goes.
 			var a = Lay(tm, "BGORVY/ORVYBG/VYBGOR/Bw3RVY/CRRYWG", "....../....../....../....../..u");
-			Run(At(tm, 3, 3) + At(tm, 3, 4));
+			Commands(At(tm, 3, 3) + At(tm, 3, 4));
 			Assert.Equal("BGORVY/ORVYBG/VYBGOR/B-2YVY/-----G", Matched(tm));
 			Assert.True(a[4][2].Underlay == null);
 			// A tile in a prison is not picked up; a line through it breaks the prison and leaves the tile.
 			a = Lay(tm, Three, "u...../....../....../....../..p");
-			Run(At(tm, 2, 4));
+			Commands(At(tm, 2, 4));
 			Assert.Null(tm.Tile);
-			Run(At(tm, 3, 3) + At(tm, 3, 4));
+			Commands(At(tm, 3, 3) + At(tm, 3, 4));
 			Assert.Equal("BGORVY/ORVYBG/VYBGOR/BGOYVY/O-G-BG", Matched(tm));
 			Assert.True(a[4][2].Prison == null);
 			// A key that falls to the bottom row flies to the door, and with nothing else left the board is done.
 			a = Lay(tm, "BGORVY/ORVYBG/VYBGOR/BGKGVY/OGGYBG", "", door);
-			Run(At(tm, 3, 3) + At(tm, 3, 4) + "wait 1.5");
+			Commands(At(tm, 3, 3) + At(tm, 3, 4) + "wait 1.5");
 			Assert.NotNull(GameObject.Find("Key").GetComponent<FlyKey>());
-			Run("wait 3");
+			Commands("wait 3");
 			Assert.Null(tm.arTileCheks);
 			Assert.False(HeroController.Instance.StopRun);
 		});
@@ -307,12 +284,12 @@ public class Match3Tests
 			Lay(tm, "BGORVY/ORVYBG/VYBGYR/BGOGVY/OGGYBY", "", debry);
 			Assert.True(tm.RealTimeMode);
 			// Three tiles bring 30 of the 40 points; two seconds take 2 away; the swap costs no step.
-			Run(At(tm, 3, 3) + At(tm, 3, 4));
+			Commands(At(tm, 3, 3) + At(tm, 3, 4));
 			Matched(tm);
-			Run("wait 2");
+			Commands("wait 2");
 			Assert.Equal(28f / 40f, points.value, 3);
 			Assert.Equal(steps, LocationManager.Instance.CurCountSteps);
-			Run(At(tm, 4, 2) + At(tm, 5, 2) + "wait 2");
+			Commands(At(tm, 4, 2) + At(tm, 5, 2) + "wait 2");
 			Assert.Null(tm.arTileCheks);
 			Assert.Equal("Debry1_action1", debry.transform.Find("Debry1_object").GetComponent<Animator>().lastTrigger);
 		});
@@ -328,20 +305,20 @@ public class Match3Tests
 			var data = PlayerManager.Instance.PlayerData;
 			// Three greens charge the green skill, Explosive, by 15 %.
 			Lay(tm, Three);
-			Run(At(tm, 3, 3) + At(tm, 3, 4) + "wait 3");
+			Commands(At(tm, 3, 3) + At(tm, 3, 4) + "wait 3");
 			Assert.Equal(0.15f, charge("Explosive"), 3);
 			Assert.True(panel.Find("Explosive/IcoInProcess").gameObject.activeSelf);
 			// Uncharged, it is bought for the rest of its price (85 % of 10 essence), fills and aims: a cross of cells under the mouse.
-			Run("click Explosive\nwait 2.5\n" + At(tm, 2, 2).Split('\n')[0] + "\nwait 0.1");
+			Commands("click Explosive\nwait 2.5\n" + At(tm, 2, 2).Split('\n')[0] + "\nwait 0.1");
 			Assert.Equal(92, data.Essence);
 			Assert.Equal(5, tm.lstSkillBombSelected.Count(m => m.activeSelf));
-			Run("down 0\nup 0");
+			Commands("down 0\nup 0");
 			var b = Matched(tm);
 			foreach (int i in new[] { 9, 15, 16, 17, 23 }) Assert.Equal('-', b[i]);
 			Assert.Equal(SkillType.None, SkillManager.Instance.Skill);
 			Assert.Equal(0f, charge("Explosive"));
 			// Bought again, a right click puts it away unused and charged.
-			Run("wait 2\nclick Explosive\nwait 2.5\ndown 1\nup 1\nwait 0.1");
+			Commands("wait 2\nclick Explosive\nwait 2.5\ndown 1\nup 1\nwait 0.1");
 			Assert.Equal(82, data.Essence);
 			Assert.Equal(SkillType.None, SkillManager.Instance.Skill);
 			Assert.Equal(0, tm.lstSkillBombSelected.Count(m => m.activeSelf));
@@ -364,28 +341,28 @@ public class Match3Tests
 			Assert.Equal(0f, sk.CurCost);
 			// The axe's three rockets go to the cave blocker, the prison, and then one of the underlays.
 			var a = Lay(tm, "BGORVY/OCVYBG/VYBGOR/BGORVY/ORVYBG", "u.u.../....../...p../....../.u");
-			Run("click Axe\nwait 3");
+			Commands("click Axe\nwait 3");
 			Assert.Equal(90, data.Essence);
 			Assert.DoesNotContain("C", Board(tm));
 			Assert.True(a[2][3].Prison == null);
 			Assert.Equal(2, a.Sum(row => row.Count(c => c.Underlay != null)));
 			// Speed, paid once however often it is pressed, hastens her next ten steps; the change of places reshuffles.
-			Run("wait 2");
+			Commands("wait 2");
 			int essence = data.Essence - (int)data.arSkills.First(k => k.type == SkillType.Speed).CurCost;
-			Run("click Speed\nclick Speed\nwait 3\nclick Speed");
+			Commands("click Speed\nclick Speed\nwait 3\nclick Speed");
 			Assert.Equal(essence, data.Essence);
 			Assert.Equal(10, HeroController.Instance.SpeedAccelerationCountCheck);
 			Assert.True(SkillPanel.Instance.transform.Find("Speed/SpeedActive").gameObject.activeSelf);
 			string board = Board(tm);
-			Run("click ChangePlace");
+			Commands("click ChangePlace");
 			for (int f = 0; f < 180 && board == Board(tm); f++) Engine.Frame();
 			Assert.NotEqual(board, Board(tm));
 			// The dragon, bought, sends three fireballs after each of the player's next three lines.
 			Lay(tm, Three);
-			Run("click Dragon\nwait 3");
+			Commands("click Dragon\nwait 3");
 			Assert.Equal(3, tm.DragonShotCount);
 			Assert.True(tm.RedDragonSkill.activeSelf);
-			Run(At(tm, 3, 3) + At(tm, 3, 4));
+			Commands(At(tm, 3, 3) + At(tm, 3, 4));
 			bool fireballs = false;
 			for (int f = 0; f < 60 && !fireballs; f++, Engine.Frame()) fireballs = GameObject.Find("DragonShot(Clone)") != null;
 			Assert.True(fireballs);
@@ -419,10 +396,10 @@ public class Match3Tests
 			var blocks = GUI_main.Instance.Help.GetComponent<HelpMoreWin>().HelpBlocks;
 			Func<string, int> page = commands =>
 			{
-				Run("click HelpButton\nwait 0.5\n" + commands);
+				Commands("click HelpButton\nwait 0.5\n" + commands);
 				int n = Array.FindIndex(blocks, b => b.activeSelf) + 1;
 				Assert.Equal(Localization.Instance.GetText(n + 222), blocks[n - 1].transform.Find("WinDesc").GetComponent<Text>().text);
-				Run("click HelpClose");
+				Commands("click HelpClose");
 				return n;
 			};
 			// The door's board has underlay: page 5; its buttons turn to the others.

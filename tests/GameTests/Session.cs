@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -47,6 +49,57 @@ public sealed class Session : IDisposable
 			Assert.DoesNotContain("Exception:", output);
 			return output;
 		}
+	}
+
+	/// <summary>Runs the start inside the test, with the session's folders, to look into the scene.</summary>
+	public void InProcess(Action body)
+	{
+		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, "config"));
+		Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", PrefsFile);
+		PlayerPrefs.Reload();
+		try
+		{
+			Program.Load(GameScene.Name);
+			body();
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			Engine.Shutdown();
+			Engine.exceptions.Clear();
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+			Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", null);
+			PlayerPrefs.Reload();
+		}
+	}
+
+	/// <summary>Gives the start running inside the test its commands, a line each.</summary>
+	public static void Commands(string commands)
+	{
+		foreach (var line in commands.Split('\n')) if (line.Length > 0) Program.Run(line);
+	}
+
+	/// <summary>A file of the player Ann's save folder, by default her progress.</summary>
+	public string Ann(string file = "ProgressAnn.dat") { return Path.Combine(SaveFolder, "Ann", file); }
+
+	public static T Read<T>(string file)
+	{
+		using (var f = File.OpenRead(file)) return (T)new BinaryFormatter().Deserialize(f);
+	}
+
+	public static void Write(string file, object data)
+	{
+		using (var f = File.Create(file)) new BinaryFormatter().Serialize(f, data);
+	}
+
+	/// <summary>Ann's saved progress.</summary>
+	public PlayerEntity Save() { return Read<PlayerEntity>(Ann()); }
+
+	public void EditSave(Action<PlayerEntity> change)
+	{
+		var p = Save();
+		change(p);
+		Write(Ann(), p);
 	}
 
 	public void Dispose()
