@@ -19,13 +19,10 @@ namespace UnityEngine
 
 		internal static List<Control> lastControls = new List<Control>();
 		internal static bool pendingClickUnconsumed;
-		internal static bool pendingFieldUnconsumed;
-		internal static bool pendingSliderUnconsumed;
 
 		static List<Control> current = new List<Control>();
 		static string queuedClick, passClick;
 		static string queuedField, passField;
-		static float? queuedSlider, passSlider;
 		static int hotButton = -1;
 		static bool mouseDownUsed, mouseUpUsed;
 
@@ -36,8 +33,6 @@ namespace UnityEngine
 			queuedClick = null;
 			passField = queuedField;
 			queuedField = null;
-			passSlider = queuedSlider;
-			queuedSlider = null;
 			mouseDownUsed = false;
 			mouseUpUsed = false;
 		}
@@ -48,13 +43,8 @@ namespace UnityEngine
 			current = new List<Control>();
 			if (passClick != null)
 				pendingClickUnconsumed = true;
-			if (passField != null)
-				pendingFieldUnconsumed = true;
-			if (passSlider != null)
-				pendingSliderUnconsumed = true;
 			passClick = null;
 			passField = null;
-			passSlider = null;
 			if (Input.GetMouseButtonUp(0) || !Input.GetMouseButton(0))
 				hotButton = -1;
 		}
@@ -68,13 +58,6 @@ namespace UnityEngine
 		internal static void FillField(string text)
 		{
 			queuedField = text ?? "";
-			pendingFieldUnconsumed = true;
-		}
-
-		internal static void SetSlider(float v)
-		{
-			queuedSlider = v;
-			pendingSliderUnconsumed = true;
 		}
 
 		internal static void ResetState()
@@ -82,8 +65,7 @@ namespace UnityEngine
 			lastControls = new List<Control>();
 			current = new List<Control>();
 			queuedClick = passClick = queuedField = passField = null;
-			queuedSlider = passSlider = null;
-			pendingClickUnconsumed = pendingFieldUnconsumed = pendingSliderUnconsumed = false;
+			pendingClickUnconsumed = false;
 			hotButton = -1;
 		}
 
@@ -134,7 +116,6 @@ namespace UnityEngine
 			{
 				text = passField;
 				passField = null;
-				pendingFieldUnconsumed = false;
 			}
 			if (text == null)
 				text = "";
@@ -146,12 +127,6 @@ namespace UnityEngine
 
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
 		{
-			if (passSlider.HasValue)
-			{
-				value = System.Math.Min(System.Math.Max(passSlider.Value, System.Math.Min(leftValue, rightValue)), System.Math.Max(leftValue, rightValue));
-				passSlider = null;
-				pendingSliderUnconsumed = false;
-			}
 			Record("slider", value.ToString(System.Globalization.CultureInfo.InvariantCulture), position);
 			return value;
 		}

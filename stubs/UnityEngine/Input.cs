@@ -42,7 +42,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> pendingDown = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> pendingUp = new HashSet<KeyCode>();
-		internal static float scroll, pendingScroll;
 		static Vector3 m_MousePosition;
 
 		public static Vector3 mousePosition { get { return m_MousePosition; } }
@@ -52,7 +51,6 @@ namespace UnityEngine
 		internal static void Release(KeyCode k) { pendingUp.Add(k); }
 		internal static void MouseDown(int button) { Press(KeyCode.Mouse0 + button); }
 		internal static void MouseUp(int button) { Release(KeyCode.Mouse0 + button); }
-		internal static void Scroll(float amount) { pendingScroll += amount; }
 
 		internal static void BeginFrame()
 		{
@@ -60,21 +58,17 @@ namespace UnityEngine
 			foreach (var k in pendingUp) if (held.Remove(k)) up.Add(k);
 			pendingDown.Clear();
 			pendingUp.Clear();
-			scroll = pendingScroll;
-			pendingScroll = 0f;
 		}
 
 		internal static void EndFrame()
 		{
 			down.Clear();
 			up.Clear();
-			scroll = 0f;
 		}
 
 		internal static void Reset()
 		{
 			held.Clear(); down.Clear(); up.Clear(); pendingDown.Clear(); pendingUp.Clear();
-			scroll = pendingScroll = 0f;
 			m_MousePosition = Vector3.zero;
 		}
 
@@ -85,6 +79,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-		public static float GetAxis(string axisName) { return axisName == "Mouse ScrollWheel" ? scroll : 0f; }
+		public static float GetAxis(string axisName) { return 0f; }
 	}
 }

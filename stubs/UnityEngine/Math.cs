@@ -350,15 +350,6 @@ namespace UnityEngine
 			return f >= 360f ? 0f : f;
 		}
 
-		internal static Quaternion AngleAxis(float angle, Vector3 axis)
-		{
-			Vector3 n = Vector3.Normalize(axis);
-			if (n == Vector3.zero)
-				return identity;
-			double h = angle * Math.PI / 360.0;
-			float s = (float)Math.Sin(h);
-			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
-		}
 
 		public static Quaternion LookRotation(Vector3 forward)
 		{
@@ -645,11 +636,6 @@ namespace UnityEngine
 		internal Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
 		internal Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
 
-		internal Vector3 GetPoint(float distance)
-		{
-			return m_Origin + m_Direction * distance;
-		}
-
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", m_Origin, m_Direction);
@@ -659,10 +645,7 @@ namespace UnityEngine
 	public struct Mathf
 	{
 		internal const float PI = (float)Math.PI;
-		internal const float Deg2Rad = PI / 180f;
-		internal const float Rad2Deg = 180f / PI;
 		internal static readonly float Epsilon = float.Epsilon;
-		internal const float Infinity = float.PositiveInfinity;
 
 		public static float Abs(float f)
 		{
@@ -711,18 +694,11 @@ namespace UnityEngine
 			return a + (b - a) * Clamp01(t);
 		}
 
-		internal static bool Approximately(float a, float b)
-		{
-			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		}
-
 		internal static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		internal static float Sin(float f) { return (float)Math.Sin(f); }
 		internal static float Cos(float f) { return (float)Math.Cos(f); }
 		internal static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		internal static float Round(float f) { return (float)Math.Round(f); }
-		internal static int RoundToInt(float f) { return (int)Math.Round(f); }
-		internal static int FloorToInt(float f) { return (int)Math.Floor(f); }
 	}
 
 	public static class Random

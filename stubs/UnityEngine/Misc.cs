@@ -127,11 +127,6 @@ namespace UnityEngine
 			keywords.Remove(keyword);
 		}
 
-		internal static bool IsKeywordEnabled(string keyword)
-		{
-			return keywords.Contains(keyword);
-		}
-
 		public static int globalMaximumLOD
 		{
 			get { return s_GlobalMaximumLOD; }
@@ -172,11 +167,6 @@ namespace UnityEngine
 		{
 			Vector4 v;
 			return m_Vectors.TryGetValue(name, out v) ? v : Vector4.zero;
-		}
-
-		internal bool HasVector(string name)
-		{
-			return m_Vectors.ContainsKey(name);
 		}
 	}
 
@@ -238,21 +228,6 @@ namespace UnityEngine
 			}
 			if (d.Length >= 4 && d[0] == 0xFF && d[1] == 0xD8)
 				return JpegSize(d, out width, out height);
-			if (d.Length >= 26 && d[0] == 'B' && d[1] == 'M')
-			{
-				int headerSize = LittleEndian32(d, 14);
-				if (headerSize == 12)
-				{
-					width = d[18] | (d[19] << 8);
-					height = d[20] | (d[21] << 8);
-				}
-				else if (headerSize >= 40)
-				{
-					width = LittleEndian32(d, 18);
-					height = Math.Abs(LittleEndian32(d, 22));
-				}
-				return width > 0 && height > 0;
-			}
 			return false;
 		}
 
@@ -296,11 +271,6 @@ namespace UnityEngine
 		static int BigEndian32(byte[] d, int o)
 		{
 			return (d[o] << 24) | (d[o + 1] << 16) | (d[o + 2] << 8) | d[o + 3];
-		}
-
-		static int LittleEndian32(byte[] d, int o)
-		{
-			return d[o] | (d[o + 1] << 8) | (d[o + 2] << 16) | (d[o + 3] << 24);
 		}
 	}
 
@@ -418,41 +388,12 @@ namespace UnityEngine
 
 	public sealed class Animator : Behaviour
 	{
-		sealed class Trigger
-		{
-			internal readonly string name;
-			internal readonly Trigger previous;
-			internal readonly int count;
-
-			internal Trigger(string name, Trigger previous)
-			{
-				this.name = name;
-				this.previous = previous;
-				count = previous == null ? 1 : previous.count + 1;
-			}
-		}
-
-		// An immutable chain, so a clone made by Instantiate never shares a list that grows.
-		Trigger m_Triggers;
+		internal string lastTrigger;
 		internal bool playbackStopped;
-
-		internal string lastTrigger { get { return m_Triggers == null ? null : m_Triggers.name; } }
-
-		internal List<string> triggers
-		{
-			get
-			{
-				var list = new List<string>();
-				for (Trigger t = m_Triggers; t != null; t = t.previous)
-					list.Add(t.name);
-				list.Reverse();
-				return list;
-			}
-		}
 
 		public void SetTrigger(string name)
 		{
-			m_Triggers = new Trigger(name, m_Triggers);
+			lastTrigger = name;
 		}
 
 		public void StopPlayback()
@@ -464,17 +405,10 @@ namespace UnityEngine
 	public sealed class ParticleSystem : Component
 	{
 		internal bool isPlaying;
-		internal int playCount;
 
 		public void Play()
 		{
 			isPlaying = true;
-			playCount++;
-		}
-
-		internal void Stop()
-		{
-			isPlaying = false;
 		}
 	}
 

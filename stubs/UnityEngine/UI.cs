@@ -177,19 +177,11 @@ namespace UnityEngine.UI
 		{
 		}
 
-		[Serializable]
-		public class SubmitEvent : UnityEvent<string>
-		{
-		}
-
 		string m_Text = "";
 		internal bool focused;
 		OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-		SubmitEvent m_OnEndEdit = new SubmitEvent();
 
 		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
 
 		public string text
 		{
@@ -208,12 +200,6 @@ namespace UnityEngine.UI
 		public void ActivateInputField()
 		{
 			focused = true;
-		}
-
-		internal void Submit()
-		{
-			focused = false;
-			m_OnEndEdit.Invoke(m_Text);
 		}
 	}
 }
