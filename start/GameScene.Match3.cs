@@ -23,6 +23,8 @@ public static partial class GameScene
 		foreach (var field in typeof(FXManager).GetFields())
 			field.SetValue(fx, Kit.Add<ParticleSystem>(Kit.Prefab(field.Name)).gameObject);
 		fx.Rocket.AddComponent<FlyRocket>();
+		fx.Rocket.AddComponent<TrailRenderer>();
+		fx.Rocket.AddComponent<UpdateSortingOrder>();
 
 		// Tiles and the bonuses that take a cell carry the layer-8 box the board's raycasts hit; the
 		// underlay and prison overlays lie in front of them on the default layer.
