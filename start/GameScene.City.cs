@@ -126,7 +126,9 @@ public static partial class GameScene
 			q.tmCount = Kit.Label("tmCount", slot.transform);
 		});
 		Kit.Add<WindowRun>(slot);
-		Kit.Btn("Button_Q_Slot", slot.transform, questSlot.PressQuestButton);
+		var pointer = Kit.Add<UnityEngine.EventSystems.EventTrigger>(Kit.Btn("Button_Q_Slot", slot.transform, questSlot.PressQuestButton).gameObject);
+		pointer.pointerEnter.AddListener(questSlot.OnEnter);
+		pointer.pointerExit.AddListener(questSlot.OnExit);
 		Kit.Ui("SlotParent", panel);
 		Kit.Label("tmDescription", Kit.Ui("DescriptionCloud", panel, false).transform);
 		var play = Kit.Btn("ButtonPlay", panel, main.PressPlay);

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -44,6 +45,7 @@ public static class Program
 		{
 			case "click": Click(arg); break;
 			case "type": Type(arg); break;
+			case "hover": Hover(arg); break;
 			case "mouse":
 				var xy = arg.Split(' ');
 				Input.SetMouse(F(xy[0]), F(xy[1]));
@@ -102,6 +104,17 @@ public static class Program
 		var b = FindActive<Button>(name);
 		if (b == null) { Console.WriteLine("no active button '" + name + "'"); return; }
 		b.Press();
+		Engine.Frame();
+	}
+
+	static EventTrigger hovered;
+
+	static void Hover(string name)
+	{
+		if (hovered) hovered.pointerExit.Invoke();
+		hovered = name.Length == 0 ? null : FindActive<EventTrigger>(name);
+		if (hovered) hovered.pointerEnter.Invoke();
+		else if (name.Length > 0) Console.WriteLine("no active pointer target '" + name + "'");
 		Engine.Frame();
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events (UnityEvent) and UnityEngine.UI (Graphic, Image, Text, Selectable, Button, Slider, InputField): no drawing, real state and events.
+// Stand-in for Unity's UnityEngine.Events (UnityEvent), EventTrigger's pointer enter and exit, and UnityEngine.UI (Graphic, Image, Text, Selectable, Button, Slider, InputField): no drawing, real state and events.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -78,6 +78,12 @@ namespace UnityEngine.EventSystems
 		{
 			return enabled && gameObject != null && gameObject.activeInHierarchy;
 		}
+	}
+
+	public class EventTrigger : MonoBehaviour
+	{
+		internal UnityEvent pointerEnter = new UnityEvent();
+		internal UnityEvent pointerExit = new UnityEvent();
 	}
 }
 

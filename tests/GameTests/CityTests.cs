@@ -22,7 +22,7 @@ public class CityTests
 		using (var s = new Session())
 		{
 			var o = s.Run(NewProfile + "click Play\nwait 1\nshow\nwait 8\nshow\n" + Click + Click + Click + "show\n" + Click
-				+ "click Button_Q_Slot\nwait 6\nshow\nquit\n");
+				+ "hover Button_Q_Slot\nwait 1\nshow\nhover\nshow\nclick Button_Q_Slot\nwait 6\nshow\nquit\n");
 			var parts = o.Split(new[] { "> show" }, StringSplitOptions.None);
 			Assert.DoesNotContain("tmMessage", parts[1]);
 			Assert.Contains("tmMessage: What a quiet town.", parts[2]);
@@ -30,9 +30,12 @@ public class CityTests
 			Assert.Contains("QuestSlot(Clone)/tmCount: 400", parts[3]);
 			// The dialog's callback opened group 3 once; the extra click only closed the help line.
 			Assert.Single(Regex.Matches(o, "Warning: 3\n"));
-			Assert.DoesNotContain("Warning: 4", parts[3].Substring(0, parts[3].IndexOf("> click Button_Q_Slot")));
-			Assert.Contains("Warning: 5", parts[3]);
-			Assert.Contains("tmMessage: A bird brought word", parts[4]);
+			Assert.DoesNotContain("Warning: 4", o.Substring(0, o.IndexOf("> click Button_Q_Slot")));
+			// Hovering a slot shows its description in the cloud until the pointer leaves.
+			Assert.Contains("tmDescription: ", parts[4]);
+			Assert.DoesNotContain("tmDescription", parts[5]);
+			Assert.Contains("Warning: 5", parts[5]);
+			Assert.Contains("tmMessage: A bird brought word", parts[6]);
 		}
 	}
 
