@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Cave camera: glides to the heroine's next point, to the match-3 board beside an obstacle (and opens it), or to
-/// a target that a quest door shows, and calls back on arrival.
+/// Cave camera: glides to the heroine's next point, to the match-3 board beside an obstacle (and
+/// opens it), or to a target that a quest door shows, and calls back on arrival.
 /// </summary>
 public class CameraControler : AresBehaviour<CameraControler>
 {
