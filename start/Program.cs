@@ -23,7 +23,11 @@ public static class Program
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
-			Run(line);
+			try { Run(line); }
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+			{
+				Console.WriteLine("cannot read the command: " + e.Message);
+			}
 		}
 		Engine.Shutdown();
 		return 0;
