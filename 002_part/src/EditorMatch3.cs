@@ -250,7 +250,7 @@ public class EditorMatch3 : MonoBehaviour
 			Clear();
 		}
 		// New numbers are one above the highest existing one, and never less than 2.
-		Level = new m3Level(GetMaxNumber() + 1, new List<m3Element>(), 0, 0);
+		Level = new m3Level(GetMaxNumber() + 1, new List<m3Element>(), 0, 0) { UnderlayMode = isClonning && Level.UnderlayMode };
 
 		lstLevels.Add(Level);
 	}

@@ -496,7 +496,7 @@ public class LocationEditor : MonoBehaviour
             {
                 if (Selected.parent != null)
                 {
-                    Selected.parent.Translate(Translate);
+                    Selected.parent.Translate(Translate, Space.World);
                 }
             }
             #endregion
@@ -578,6 +578,10 @@ public class LocationEditor : MonoBehaviour
                     string tempNumLoc = selected.parent.GetComponent<LocationActivated>().NumberLocation;
                     NumLevelLoc = tempNumLoc != null ? tempNumLoc.ToString() : "None";
                 }
+                return;
+            }
+            if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.LeftAlt))
+            {
                 return;
             }
 
@@ -984,7 +988,7 @@ public class LocationEditor : MonoBehaviour
 
                         if (GUI.Button(new Rect(Screen.width - 200, i, 25, 25), ">"))
                         {
-                            if (CorrectControl())
+                            if (task.Value > -1 || CorrectControl())
                             {
                                 int value = task.Value + 1;
                                 // Going up from -1 by one would give 0, so it is bumped to 1. An
@@ -1001,7 +1005,7 @@ public class LocationEditor : MonoBehaviour
 
                         if (GUI.Button(new Rect(Screen.width - 175, i, 25, 25), ">>"))
                         {
-                            if (CorrectControl())
+                            if (task.Value > -1 || CorrectControl())
                             {
                                 int value = task.Value + 5;
                                 if (value == 0)
@@ -1176,7 +1180,7 @@ public class LocationEditor : MonoBehaviour
             }
         }
 
-        if (inc > 3)
+        if (inc >= 3)
         {
             Debug.LogError("недопустимо более трех заданий");
             return false;

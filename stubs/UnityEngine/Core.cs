@@ -269,6 +269,8 @@ namespace UnityEngine
 		}
 	}
 
+	public enum Space { World, Self }
+
 	public class Transform : Component
 	{
 		internal Transform m_Parent;
@@ -374,7 +376,7 @@ namespace UnityEngine
 			m_LocalRotation = m_LocalRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 		}
 
-		public void Translate(Vector3 translation) { position = position + rotation * translation; }
+		public void Translate(Vector3 translation, Space relativeTo = Space.Self) { position = position + (relativeTo == Space.World ? translation : rotation * translation); }
 
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 	}

@@ -144,7 +144,9 @@ namespace UnityEngine.UI
 		{
 			if (!IsActive() || !interactable)
 				return;
-			m_OnClick.Invoke();
+			// As the event system does, an exception in a click handler is logged and play goes on.
+			try { m_OnClick.Invoke(); }
+			catch (Exception e) { Engine.Report(e); }
 		}
 	}
 

@@ -69,7 +69,9 @@ public class EditorTests
 			Run(s, Editor + "gui CreateLocation\nclick Road\n" + At(0, 0) + At(0, 0) + At(1, 0) + At(2, 0) + "key Space\nclick KeyBlue\n" + At(0, 0)
 				// Delete removes the selection, Ctrl+Delete brings back the last one, the right button removes the nearest element
 				+ "hold LeftAlt\n" + At(2, 0) + "release LeftAlt\nkey Delete\nhold LeftAlt\n" + At(1, 0) + "release LeftAlt\nkey Delete\n"
-				+ "hold LeftControl\nkey Delete\nrelease LeftControl\n" + At(0, 0, 1) + "key Space\ngui Save 4\nquit\n");
+				+ "hold LeftControl\nkey Delete\nrelease LeftControl\n" + At(0, 0, 1)
+				// Alt on empty ground selects nothing and places nothing
+				+ "hold LeftAlt\n" + At(5, 0) + "release LeftAlt\nkey Space\ngui Save 4\nquit\n");
 			Assert.Equal("Road@0,0 Road@1,0", string.Join(" ", Location(s, "4").Select(e => e.Name + "@" + e.PositionX + "," + e.PositionY)));
 		}
 	}
@@ -79,20 +81,20 @@ public class EditorTests
 	{
 		using (var s = new Session())
 		{
-			var output = Run(s, Editor + "gui CreateLocation\nclick KeyBlue\n" + At(0, 0) + "key RightArrow\nkey F10\nkey F12\nkey F7\n"
-				// Shift picks the key as it is now; free elements move by 0.2
-				+ "hold LeftShift\n" + At(1, 0) + "release LeftShift\n" + At(3, 0) + "key Space\nclick CaveDecor_m0\n" + At(2.5, 2.5) + "key RightArrow\n"
+			var output = Run(s, Editor + "gui CreateLocation\nclick KeyBlue\n" + At(0, 0) + "key RightArrow\nkey F10\nkey F12\nkey F7\nkey UpArrow\n"
+				// the arrows move it on the map whatever its turn; Shift picks the key as it is now; free elements move by 0.2
+				+ "hold LeftShift\n" + At(1, 1) + "release LeftShift\n" + At(3, 0) + "key Space\nclick CaveDecor_m0\n" + At(2.5, 2.5) + "key RightArrow\n"
 				+ "key Space\nclick DoorQuets\n" + At(4, 0) + "key Space\nfield x\nfield 5\ngui Save 4\nquit\n");
 			Assert.Contains("Некорректное значение NumLevelMatch3", output);
 			var saved = Location(s, "4");
-			Assert.Equal("KeyBlue@1,0 r90 s-1.05 KeyBlue@3,0 r90 s-1.05 CaveDecor_m0@2.7,2.5 r0 s1 DoorQuets@4,0 r0 s1",
+			Assert.Equal("KeyBlue@1,1 r90 s-1.05 KeyBlue@3,0 r90 s-1.05 CaveDecor_m0@2.7,2.5 r0 s1 DoorQuets@4,0 r0 s1",
 				string.Join(" ", saved.Select(e => e.Name + "@" + Math.Round(e.PositionX, 2) + "," + e.PositionY + " r" + Math.Round(e.LocalEulerZ) + " s" + Math.Round(e.ScaleX, 2))));
 			Assert.Equal(5, saved[3].NumberMatch3Location);
 		}
 	}
 
 	[Fact]
-	public void NewLocationsTakeTheNextNumberAndKeepStepsAndAtMostFourTasks()
+	public void NewLocationsTakeTheNextNumberAndKeepStepsAndAtMostThreeTasks()
 	{
 		using (var s = new Session())
 		{
@@ -101,14 +103,14 @@ public class EditorTests
 			string tasks = "gui ShowTask\n";
 			for (int row = 0; row < 5; row++)
 				tasks += "mouse 1090 " + (620 - 30 * row) + "\ndown 0\nup 0\n";
-			var output = Run(s, Editor + "gui CreateLocation\ngui >>\ngui >\ngui <\n" + tasks + "mouse 915 620\ndown 0\nup 0\n"
+			var output = Run(s, Editor + "gui CreateLocation\ngui >>\ngui >\ngui <\n" + tasks + "mouse 1090 620\ndown 0\nup 0\n"
 				+ "gui ShowTask\ngui CloneLocation\ngui LoadLocation:\nshow\nwait 0.02\nshow\nquit\n");
 			Assert.Contains("недопустимо более трех заданий", output);
 			Assert.Contains("gui button \"Save 9\"", output);
 			Assert.Contains("gui button \"Location3\"\ngui button \"Location7_1\"\ngui button \"Location8\"\n", output);
 			var saved = Read<LocationEntity>(s, "Locations/Location8.dat");
 			Assert.Equal(30, saved.CountSteps);
-			Assert.Equal("Debry1 DoorQuets Blue", string.Join(" ", saved.GlobalTask.Where(t => t.Value == 1).Select(t => t.Key)));
+			Assert.Equal("BlockerCave:2 Debry1:1 DoorQuets:1", string.Join(" ", saved.GlobalTask.Where(t => t.Value > 0).Select(t => t.Key + ":" + t.Value)));
 		}
 	}
 
@@ -144,11 +146,12 @@ public class EditorTests
 		using (var s = new Session())
 		{
 			Session.Write(Path.Combine(Assets(s), "StreamingAssets/BribefenAssets/Match3/Match3.dat"), new List<m3Level>());
-			var output = Run(s, "wait 0.2\nclick Blue\n" + At(0, 0) + "gui Save 2\ngui Create\ngui Create\ngui Delete\ngui Clone\nwait 0.02\nshow\nquit\n", Match3EditorScene.Name);
+			var output = Run(s, "wait 0.2\nclick Blue\n" + At(0, 0) + "gui Save 2\ngui Create\ngui Create\ngui Delete\ngui UnderlayMode  False\ngui Clone\nwait 0.02\nshow\nquit\n", Match3EditorScene.Name);
 			Assert.Contains("gui button \"Save 4\"", output);
 			var levels = Levels(s);
 			Assert.Equal("2 3 4", string.Join(" ", levels.Select(l => l.NumLevel)));
 			Assert.Equal("Blue@0,0", Cells(levels[2]));
+			Assert.True(levels[2].UnderlayMode);
 		}
 	}
 }
