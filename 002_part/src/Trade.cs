@@ -11,7 +11,7 @@ public class Trade : BrameroBehaviour<Trade>
         SoundManager.StartSound(3);
         // Runs as a check first, and the trailing false on the next lines applies the change; both
         // swaps follow this order.
-        if (PlayerManager.Instance.PlayerData.ResourceOperation(ResourceType.Esence, -10))
+        if (PlayerManager.Instance.PlayerData.ResourceOperation(ResourceType.Esence, -10, true))
         {
             PlayerManager.Instance.PlayerData.ResourceOperation(ResourceType.Esence, -10, false);
             PlayerManager.Instance.PlayerData.ResourceOperation(ResourceType.Money, 100, false);
@@ -23,7 +23,7 @@ public class Trade : BrameroBehaviour<Trade>
     public void PressGoldx10()
     {
         SoundManager.StartSound(3);
-        if (PlayerManager.Instance.PlayerData.ResourceOperation(ResourceType.Esence, -100))
+        if (PlayerManager.Instance.PlayerData.ResourceOperation(ResourceType.Esence, -100, true))
         {
             PlayerManager.Instance.PlayerData.ResourceOperation(ResourceType.Esence, -100, false);
             PlayerManager.Instance.PlayerData.ResourceOperation(ResourceType.Money, 1000, false);

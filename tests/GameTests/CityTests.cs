@@ -84,22 +84,22 @@ public class CityTests
 		using (var s = new Session())
 		{
 			s.Run(NewProfile + "quit\n");
-			s.EditSave(p => { p.Group = 16; p.Animals.Add("BabyBird"); p.Essence = 15; });
+			s.EditSave(p => { p.Group = 16; p.Animals.Add("BabyBird"); p.Essence = 110; });
 			var o = s.Run(Continue + "show\nclick TradeButton\nwait 3.1\nclick TradeGold\nclick TradeGoldx10\nclick TradeGold\nshow\nclick TradeClose\n"
 				+ "wait 113\nshow\nwait 5\nshow\nclick ButtonCollect\nwait 1\nshow\nclick Menu\nclick OptionsMainMenu\nwait 1\nquit\n");
 			var shows = o.Split(new[] { "> show" }, StringSplitOptions.None);
 			Assert.Contains("tmTime: 1:59", shows[1]);
-			Assert.Contains("Essence: 15", shows[1]);
-			// One swap of 10 essence for 100 gold; the tenfold swap and a second swap are refused.
-			Assert.Contains("Money: 4500", shows[2]);
-			Assert.Contains("Essence: 5", shows[2]);
+			Assert.Contains("Essence: 110", shows[1]);
+			// 10 essence for 100 gold, then 100 for 1000; the second swap of 10 is refused.
+			Assert.Contains("Money: 5500", shows[2]);
+			Assert.Contains("Essence: 0", shows[2]);
 			Assert.Contains("tmTime: 0:03", shows[3]);
 			Assert.Contains("Button_text: Animals: 1", shows[4]);
-			Assert.Contains("Essence: 6", shows[5]);
+			Assert.Contains("Essence: 1", shows[5]);
 			Assert.Contains("tmTime: 1:59", shows[5]);
 			var save = s.Save();
-			Assert.Equal(6, save.Essence);
-			Assert.Equal(4500, save.Gold);
+			Assert.Equal(1, save.Essence);
+			Assert.Equal(5500, save.Gold);
 			Assert.Equal(new[] { "BabyBird" }, save.Animals);
 		}
 	}
