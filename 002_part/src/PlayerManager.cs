@@ -65,11 +65,7 @@ public class PlayerManager : AresBehaviour<PlayerManager>
 
     private void OnApplicationQuit()
     {
-        // Saves only while the main camera is enabled; this needs an object named "Main Camera".
-        if (GameObject.Find("Main Camera").GetComponent<Camera>().enabled)
-        {
-            Save();
-        }
+        Save();
     }
 
     public void Save()

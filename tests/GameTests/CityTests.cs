@@ -142,6 +142,12 @@ public class CityTests
 			Assert.Contains("Money: 3400", o);
 			Assert.Contains("tmCount: 900", o);
 			Assert.DoesNotContain("tmCount: 600", o);
+			// Quitting in the city saves what did not save by itself, here a trade.
+			s.EditSave(p => { p.Group = 16; p.Essence = 10; });
+			s.Run(Continue + "click TradeButton\nwait 3.1\nclick TradeGold\nquit\n");
+			o = s.Run(Continue + "show\nquit\n");
+			Assert.Contains("Money: 3500", o);
+			Assert.Contains("Essence: 0", o);
 		}
 	}
 
