@@ -238,6 +238,8 @@ public class LocationManager : AresBehaviour<LocationManager>
         for (int i = 0; i < AresBehaviour<LocationManager>.Instance.Location.childCount; i++)
         {
             GameObject model = AresBehaviour<LocationManager>.Instance.Location.GetChild(i).gameObject;
+            if ((model.name == "GlobalObstacle" && Task == null) || model.GetComponent<Pokemon>() != null)
+                continue;
 
             Transform modelChild = model.transform.Find("spr");
 

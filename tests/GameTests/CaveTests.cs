@@ -113,6 +113,24 @@ public class CaveTests
 	}
 
 	[Fact]
+	public void ALocationFinishedLeftAndEnteredAgainFromHerCopyHasItsGateOpenAndItsAnimalGone()
+	{
+		using (var s = new Session())
+		{
+			Profile(s, "3");
+			// Location3: left ends the quest door's board and takes the key; right rescues the cat, the task that opens the gate, and
+			// reaches the stairs to location 2, which saves her copy. Entered again from it, Debry1's board stops her and the gate
+			// does not: she finishes again, and the cat that followed her is not rescued twice.
+			string walk = Enter + At(568, 360) + "wait 3\ngui Show\ngui m3Complete\nwait 8\n" + At(735, 360) + "wait 3\ngui m3Complete\nwait 5\nshow\n"
+				+ "click FinishLevelOk\nwait 5\nquit\n";
+			Assert.Contains("button FinishLevelOk", s.Run(walk));
+			Profile(s, "3");
+			Assert.Contains("button FinishLevelOk", s.Run(walk));
+			Assert.Equal(new[] { "Tom_cat1" }, s.Save().Animals);
+		}
+	}
+
+	[Fact]
 	public void TheCaveOnlyProfileAndTheStartLocationOverrideGoStraightToTheirCave()
 	{
 		using (var s = new Session())
