@@ -170,8 +170,8 @@ public class PlayerManager : AresBehaviour<PlayerManager>
 
         if (!dontLoadLocation)
         {
-            AresBehaviour<LocationManager>.Instance.Init(nameLocation);
             AresBehaviour<LocationManager>.Instance.SecretEntrance = secret;
+            AresBehaviour<LocationManager>.Instance.Init(nameLocation);
         }
 
         // A new profile is written at once, so the next load finds the file.

@@ -131,6 +131,25 @@ public class CaveTests
 	}
 
 	[Fact]
+	public void ThroughASecretEntranceSheStartsAtTheSecretEntranceSheCameThrough()
+	{
+		using (var s = new Session())
+		{
+			Profile(s);
+			// Ann's copy of location 2 has the pair of location 1's secret entrance at (2, 2); the Turns bonus lies on the way from
+			// its left entrance only.
+			Location(s, "EntranceLeft 0 0", "Road 0 0", "Road 1 0", "Turns_bonus1 1 0", "Road 2 0", "Road 3 0", "Road 2 1", "Road 2 2",
+				"Sectret_entrance1 2 2");
+			File.Move(s.Ann("Ann1.dat"), s.Ann("Ann2.dat"));
+			var o = s.Run(Enter + At(712, 360) + "wait 5\n" + At(640, 432) + "wait 2\nshow\nquit\n");
+			// She starts at (2, 2), so the bonus is still there and the steps are those she brought (17 - 2 - 2).
+			Assert.Contains("tmLevel: 2", o);
+			Assert.Contains("tmStepCount: 13", o);
+			Assert.Contains("sprite Location/Turns_bonus1", o);
+		}
+	}
+
+	[Fact]
 	public void TheCaveOnlyProfileAndTheStartLocationOverrideGoStraightToTheirCave()
 	{
 		using (var s = new Session())
