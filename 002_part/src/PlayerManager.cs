@@ -65,11 +65,7 @@ public class PlayerManager : AresBehaviour<PlayerManager>
 
     private void OnApplicationQuit()
     {
-        // Saves only while the main camera is enabled; this needs an object named "Main Camera".
-        if (GameObject.Find("Main Camera").GetComponent<Camera>().enabled)
-        {
-            Save();
-        }
+        Save();
     }
 
     public void Save()
@@ -174,8 +170,8 @@ public class PlayerManager : AresBehaviour<PlayerManager>
 
         if (!dontLoadLocation)
         {
-            AresBehaviour<LocationManager>.Instance.Init(nameLocation);
             AresBehaviour<LocationManager>.Instance.SecretEntrance = secret;
+            AresBehaviour<LocationManager>.Instance.Init(nameLocation);
         }
 
         // A new profile is written at once, so the next load finds the file.

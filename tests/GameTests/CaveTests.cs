@@ -113,6 +113,43 @@ public class CaveTests
 	}
 
 	[Fact]
+	public void ALocationFinishedLeftAndEnteredAgainFromHerCopyHasItsGateOpenAndItsAnimalGone()
+	{
+		using (var s = new Session())
+		{
+			Profile(s, "3");
+			// Location3: left ends the quest door's board and takes the key; right rescues the cat, the task that opens the gate, and
+			// reaches the stairs to location 2, which saves her copy. Entered again from it, Debry1's board stops her and the gate
+			// does not: she finishes again, and the cat that followed her is not rescued twice.
+			string walk = Enter + At(568, 360) + "wait 3\ngui Show\ngui m3Complete\nwait 8\n" + At(735, 360) + "wait 3\ngui m3Complete\nwait 5\nshow\n"
+				+ "click FinishLevelOk\nwait 5\nquit\n";
+			Assert.Contains("button FinishLevelOk", s.Run(walk));
+			Profile(s, "3");
+			Assert.Contains("button FinishLevelOk", s.Run(walk));
+			Assert.Equal(new[] { "Tom_cat1" }, s.Save().Animals);
+		}
+	}
+
+	[Fact]
+	public void ThroughASecretEntranceSheStartsAtTheSecretEntranceSheCameThrough()
+	{
+		using (var s = new Session())
+		{
+			Profile(s);
+			// Ann's copy of location 2 has the pair of location 1's secret entrance at (2, 2); the Turns bonus lies on the way from
+			// its left entrance only.
+			Location(s, "EntranceLeft 0 0", "Road 0 0", "Road 1 0", "Turns_bonus1 1 0", "Road 2 0", "Road 3 0", "Road 2 1", "Road 2 2",
+				"Sectret_entrance1 2 2");
+			File.Move(s.Ann("Ann1.dat"), s.Ann("Ann2.dat"));
+			var o = s.Run(Enter + At(712, 360) + "wait 5\n" + At(640, 432) + "wait 2\nshow\nquit\n");
+			// She starts at (2, 2), so the bonus is still there and the steps are those she brought (17 - 2 - 2).
+			Assert.Contains("tmLevel: 2", o);
+			Assert.Contains("tmStepCount: 13", o);
+			Assert.Contains("sprite Location/Turns_bonus1", o);
+		}
+	}
+
+	[Fact]
 	public void TheCaveOnlyProfileAndTheStartLocationOverrideGoStraightToTheirCave()
 	{
 		using (var s = new Session())
