@@ -844,8 +844,6 @@ public class TileManager : AresBehaviour<TileManager>
                 //vertical
                 if (!haveVariant)
                 {
-                    // The vertical pass runs none of the blocker or prison checks that the
-                    // horizontal pass runs.
                     for (int i = 0; i < Widgth; i++)
                     {
                         for (int j = 0; j < Height - 1; j++)
@@ -853,6 +851,11 @@ public class TileManager : AresBehaviour<TileManager>
                             TileCheck firstCheck = arTileCheks[j][i];
                             TileCheck secondCheck = arTileCheks[j + 1][i];
 
+                            if (firstCheck.Tile == null || secondCheck.Tile == null || isBlocker(firstCheck.TileType.ToString()) || isBlocker(secondCheck.TileType.ToString())
+                                || firstCheck.TileType == TileType.Blocker || secondCheck.TileType == TileType.Blocker || firstCheck.TileType == TileType.BlockerWall || secondCheck.TileType == TileType.BlockerWall
+                                || firstCheck.TileType == TileType.EmptyWall || secondCheck.TileType == TileType.EmptyWall
+                                || firstCheck.Prison != null || secondCheck.Prison != null)
+                                continue;
                             ChangeData(firstCheck.Tile.transform, secondCheck.Tile.transform, out firstCheck, out secondCheck);
 
                             if (SearchCombination(true))

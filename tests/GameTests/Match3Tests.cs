@@ -204,6 +204,10 @@ public class Match3Tests
 			Lay(tm, Plain);
 			Commands("wait 4");
 			Assert.NotEqual(Plain, Board(tm));
+			// A line only a blocker's move would make is no move: the board is reshuffled.
+			Lay(tm, "BGORVY/ORVYBG/VYBGOR/GGXRVY/ORGYBG");
+			Commands("wait 4");
+			Assert.NotEqual("BGORVY/ORVYBG/VYBGOR/GGXRVY/ORGYBG", Board(tm));
 		});
 	}
 
