@@ -1145,7 +1145,7 @@ public class TileManager : AresBehaviour<TileManager>
                         TileCheck firstCheck = GetCheckFromName(Tile.name);
                         TileCheck secondCheck = GetCheckFromName(hit.transform.name);
                         // Prisons and blockers cannot be swapped into.
-                        if (secondCheck.Prison || isBlocker(secondCheck.TileType.ToString()) || secondCheck.TileType == TileType.BlockerWall)
+                        if (secondCheck.Prison || isBlocker(secondCheck.TileType.ToString()) || secondCheck.TileType == TileType.Blocker || secondCheck.TileType == TileType.BlockerWall)
                             return;
                         // Dragging a universal tile onto a non-universal tile uses a step. The
                         // swap runs only if the target is a direct neighbour; the 1.3 limit allows
@@ -1237,7 +1237,7 @@ public class TileManager : AresBehaviour<TileManager>
         if (Input.GetMouseButtonDown(0) && Physics.Raycast(ray, out hit, float.MaxValue, CheckTileLayerMask))
         {
             TileCheck checkPress = GetCheckFromName(hit.transform.name);
-            if (checkPress.Prison == null && !isBlocker(checkPress.TileType.ToString()) && checkPress.TileType != TileType.BlockerWall && checkPress.TileType!=TileType.Key)
+            if (checkPress.Prison == null && !isBlocker(checkPress.TileType.ToString()) && checkPress.TileType != TileType.Blocker && checkPress.TileType != TileType.BlockerWall && checkPress.TileType!=TileType.Key)
             {
                 Tile = hit.transform;
                 MousePressed = true;
@@ -2681,7 +2681,7 @@ public class TileManager : AresBehaviour<TileManager>
     {
         if (th.Tile != null)
         {
-            if (isBlocker(th.TileType.ToString()) || th.TileType == TileType.BlockerWall || th.TileType == TileType.Underlay)
+            if (isBlocker(th.TileType.ToString()) || th.TileType == TileType.Blocker || th.TileType == TileType.BlockerWall || th.TileType == TileType.Underlay)
             {
                 switch (th.TileType)
                 {

@@ -148,9 +148,9 @@ public class Match3Tests
 			bool bonus = false, rockets = false;
 			for (int i = 0; i < 60 && tm.arTileCheks != null; i++)
 			{
-				// Ten moves in she buys the axe with essence, and its rockets fly to the prison and the underlay left.
-				Commands(i == 10 ? "click Axe" : Move(tm) + "wait 2.5");
-				for (int f = 0; i == 10 && f < 180 && !rockets; f++, Engine.Frame()) rockets = GameObject.Find("Rocket(Clone)") != null;
+				// First she buys the axe with essence, and its rockets fly to the prison and two of the underlays.
+				Commands(i == 0 ? "click Axe" : Move(tm) + "wait 2.5");
+				for (int f = 0; i == 0 && f < 180 && !rockets; f++, Engine.Frame()) rockets = GameObject.Find("Rocket(Clone)") != null;
 				bonus |= tm.arTileCheks != null && tm.arTileCheks.Any(row => row.Any(c => c.BonusType != TileType.None));
 			}
 			Assert.Null(tm.arTileCheks);
@@ -259,6 +259,12 @@ public class Match3Tests
 			Commands(At(tm, 3, 3) + At(tm, 3, 4));
 			Assert.Equal("BGORVY/ORVYBG/VYBGOR/B-2YVY/-----G", Matched(tm));
 			Assert.True(a[4][2].Underlay == null);
+			// A plain blocker is not picked up, and a line beside it breaks it.
+			Lay(tm, "BGORVY/ORVYBG/VYBGOR/BXOVGY/OVVYBG");
+			Commands(At(tm, 1, 3));
+			Assert.Null(tm.Tile);
+			Commands(At(tm, 3, 3) + At(tm, 3, 4));
+			Assert.Equal("BGORVY/ORVYBG/VYBGOR/B-OYGY/O---BG", Matched(tm));
 			// A tile in a prison is not picked up; a line through it breaks the prison and leaves the tile.
 			a = Lay(tm, Three, "u...../....../....../....../..p");
 			Commands(At(tm, 2, 4));
