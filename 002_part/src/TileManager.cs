@@ -1354,7 +1354,8 @@ public class TileManager : AresBehaviour<TileManager>
             {
                 if (goodChangePlaces)
                 {
-                    AresBehaviour<PlayerManager>.Instance.StepActivatedifCorrect(-1);
+                    if (!changeAlways)
+                        AresBehaviour<PlayerManager>.Instance.StepActivatedifCorrect(-1);
                 }
                 else
                 {

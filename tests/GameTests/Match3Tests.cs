@@ -204,6 +204,8 @@ public class Match3Tests
 			Lay(tm, Plain);
 			Commands("wait 4");
 			Assert.NotEqual(Plain, Board(tm));
+			// The reshuffle's swaps cost no step, even those that line up.
+			Assert.Equal(steps, LocationManager.Instance.CurCountSteps);
 			// A line only a blocker's move would make is no move: the board is reshuffled.
 			Lay(tm, "BGORVY/ORVYBG/VYBGOR/GGXRVY/ORGYBG");
 			Commands("wait 4");
