@@ -166,6 +166,7 @@ public class CavePanel : BrameroBehaviour<CavePanel> {
 				Debug.LogError( "GuiOptions.Instance.CountTilesForPick == 0" );
 			}
 		}
+		UpdateTmPick( PlayerManager.Instance.PlayerData.CountPick );
 	}
 
 	public void UpdateTmPick( int CountPick ) {

@@ -240,6 +240,8 @@ public class Match3Tests
 			Assert.Equal("BGO-VY/O-VYBG/VYBGO-/BGO-VY/--VYBG", Matched(tm));
 			Assert.Equal(1, PlayerManager.Instance.PlayerData.CountPick);
 			Assert.Equal(6, counted.GetValue(CavePanel.Instance));
+			Assert.Equal("1", CavePanel.Instance.transform.Find("par/PickSlider/lblPickCount").GetComponent<Text>().text);
+			Assert.Equal(0.3f, CavePanel.Instance.transform.Find("par/PickSlider").GetComponent<Slider>().value, 3);
 			// A universal swapped with a green turns green, and is a tile like the others after.
 			a = Lay(tm, Plain);
 			a[2][2].TileType = a[2][2].BonusType = TileType.Universal;
