@@ -844,8 +844,6 @@ public class TileManager : AresBehaviour<TileManager>
                 //vertical
                 if (!haveVariant)
                 {
-                    // The vertical pass runs none of the blocker or prison checks that the
-                    // horizontal pass runs.
                     for (int i = 0; i < Widgth; i++)
                     {
                         for (int j = 0; j < Height - 1; j++)
@@ -853,6 +851,11 @@ public class TileManager : AresBehaviour<TileManager>
                             TileCheck firstCheck = arTileCheks[j][i];
                             TileCheck secondCheck = arTileCheks[j + 1][i];
 
+                            if (firstCheck.Tile == null || secondCheck.Tile == null || isBlocker(firstCheck.TileType.ToString()) || isBlocker(secondCheck.TileType.ToString())
+                                || firstCheck.TileType == TileType.Blocker || secondCheck.TileType == TileType.Blocker || firstCheck.TileType == TileType.BlockerWall || secondCheck.TileType == TileType.BlockerWall
+                                || firstCheck.TileType == TileType.EmptyWall || secondCheck.TileType == TileType.EmptyWall
+                                || firstCheck.Prison != null || secondCheck.Prison != null)
+                                continue;
                             ChangeData(firstCheck.Tile.transform, secondCheck.Tile.transform, out firstCheck, out secondCheck);
 
                             if (SearchCombination(true))
@@ -1142,7 +1145,7 @@ public class TileManager : AresBehaviour<TileManager>
                         TileCheck firstCheck = GetCheckFromName(Tile.name);
                         TileCheck secondCheck = GetCheckFromName(hit.transform.name);
                         // Prisons and blockers cannot be swapped into.
-                        if (secondCheck.Prison || isBlocker(secondCheck.TileType.ToString()) || secondCheck.TileType == TileType.BlockerWall)
+                        if (secondCheck.Prison || isBlocker(secondCheck.TileType.ToString()) || secondCheck.TileType == TileType.Blocker || secondCheck.TileType == TileType.BlockerWall)
                             return;
                         // Dragging a universal tile onto a non-universal tile uses a step. The
                         // swap runs only if the target is a direct neighbour; the 1.3 limit allows
@@ -1234,7 +1237,7 @@ public class TileManager : AresBehaviour<TileManager>
         if (Input.GetMouseButtonDown(0) && Physics.Raycast(ray, out hit, float.MaxValue, CheckTileLayerMask))
         {
             TileCheck checkPress = GetCheckFromName(hit.transform.name);
-            if (checkPress.Prison == null && !isBlocker(checkPress.TileType.ToString()) && checkPress.TileType != TileType.BlockerWall && checkPress.TileType!=TileType.Key)
+            if (checkPress.Prison == null && !isBlocker(checkPress.TileType.ToString()) && checkPress.TileType != TileType.Blocker && checkPress.TileType != TileType.BlockerWall && checkPress.TileType!=TileType.Key)
             {
                 Tile = hit.transform;
                 MousePressed = true;
@@ -1351,7 +1354,8 @@ public class TileManager : AresBehaviour<TileManager>
             {
                 if (goodChangePlaces)
                 {
-                    AresBehaviour<PlayerManager>.Instance.StepActivatedifCorrect(-1);
+                    if (!changeAlways)
+                        AresBehaviour<PlayerManager>.Instance.StepActivatedifCorrect(-1);
                 }
                 else
                 {
@@ -2678,7 +2682,7 @@ public class TileManager : AresBehaviour<TileManager>
     {
         if (th.Tile != null)
         {
-            if (isBlocker(th.TileType.ToString()) || th.TileType == TileType.BlockerWall || th.TileType == TileType.Underlay)
+            if (isBlocker(th.TileType.ToString()) || th.TileType == TileType.Blocker || th.TileType == TileType.BlockerWall || th.TileType == TileType.Underlay)
             {
                 switch (th.TileType)
                 {

@@ -148,9 +148,9 @@ public class Match3Tests
 			bool bonus = false, rockets = false;
 			for (int i = 0; i < 60 && tm.arTileCheks != null; i++)
 			{
-				// Ten moves in she buys the axe with essence, and its rockets fly to the prison and the underlay left.
-				Commands(i == 10 ? "click Axe" : Move(tm) + "wait 2.5");
-				for (int f = 0; i == 10 && f < 180 && !rockets; f++, Engine.Frame()) rockets = GameObject.Find("Rocket(Clone)") != null;
+				// First she buys the axe with essence, and its rockets fly to the prison and two of the underlays.
+				Commands(i == 0 ? "click Axe" : Move(tm) + "wait 2.5");
+				for (int f = 0; i == 0 && f < 180 && !rockets; f++, Engine.Frame()) rockets = GameObject.Find("Rocket(Clone)") != null;
 				bonus |= tm.arTileCheks != null && tm.arTileCheks.Any(row => row.Any(c => c.BonusType != TileType.None));
 			}
 			Assert.Null(tm.arTileCheks);
@@ -204,6 +204,12 @@ public class Match3Tests
 			Lay(tm, Plain);
 			Commands("wait 4");
 			Assert.NotEqual(Plain, Board(tm));
+			// The reshuffle's swaps cost no step, even those that line up.
+			Assert.Equal(steps, LocationManager.Instance.CurCountSteps);
+			// A line only a blocker's move would make is no move: the board is reshuffled.
+			Lay(tm, "BGORVY/ORVYBG/VYBGOR/GGXRVY/ORGYBG");
+			Commands("wait 4");
+			Assert.NotEqual("BGORVY/ORVYBG/VYBGOR/GGXRVY/ORGYBG", Board(tm));
 		});
 	}
 
@@ -234,6 +240,8 @@ public class Match3Tests
 			Assert.Equal("BGO-VY/O-VYBG/VYBGO-/BGO-VY/--VYBG", Matched(tm));
 			Assert.Equal(1, PlayerManager.Instance.PlayerData.CountPick);
 			Assert.Equal(6, counted.GetValue(CavePanel.Instance));
+			Assert.Equal("1", CavePanel.Instance.transform.Find("par/PickSlider/lblPickCount").GetComponent<Text>().text);
+			Assert.Equal(0.3f, CavePanel.Instance.transform.Find("par/PickSlider").GetComponent<Slider>().value, 3);
 			// A universal swapped with a green turns green, and is a tile like the others after.
 			a = Lay(tm, Plain);
 			a[2][2].TileType = a[2][2].BonusType = TileType.Universal;
@@ -255,6 +263,12 @@ public class Match3Tests
 			Commands(At(tm, 3, 3) + At(tm, 3, 4));
 			Assert.Equal("BGORVY/ORVYBG/VYBGOR/B-2YVY/-----G", Matched(tm));
 			Assert.True(a[4][2].Underlay == null);
+			// A plain blocker is not picked up, and a line beside it breaks it.
+			Lay(tm, "BGORVY/ORVYBG/VYBGOR/BXOVGY/OVVYBG");
+			Commands(At(tm, 1, 3));
+			Assert.Null(tm.Tile);
+			Commands(At(tm, 3, 3) + At(tm, 3, 4));
+			Assert.Equal("BGORVY/ORVYBG/VYBGOR/B-OYGY/O---BG", Matched(tm));
 			// A tile in a prison is not picked up; a line through it breaks the prison and leaves the tile.
 			a = Lay(tm, Three, "u...../....../....../....../..p");
 			Commands(At(tm, 2, 4));
