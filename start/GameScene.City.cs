@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -41,15 +42,18 @@ public static partial class GameScene
 		// Animals rescued in the caves and the city's workers: templates the code clones by name.
 		var animals = Kit.Obj("AnimalParent", city.transform);
 		var templates = Kit.Obj("AnimalParentDisable", city.transform, false);
+		// Fixed spots: the Tom Cats' cages the camera shows (group 22), where Worker4 sets out for the board (group 24).
+		var spots = new Dictionary<string, Vector3> { { "Worker4", new Vector3(48f, 0.1f, 52f) }, { "TomCat1", new Vector3(45f, 0.1f, 48f) },
+			{ "TomCat2", new Vector3(56f, 0.1f, 44f) }, { "TomCat3", new Vector3(50f, 0.1f, 39f) } };
 		foreach (var n in "Worker1,Worker2,Worker3,Worker4,TomCat1,TomCat2,TomCat3,BabyBird,Dragon2,Green_bee,RedDragon,Tom_cat1,Tom_cat2".Split(','))
 		{
-			var animal = Kit.Obj(n, templates.transform);
+			var animal = Kit.Obj(n, templates.transform, true, spots.ContainsKey(n) ? spots[n] : (Vector3?)null);
 			Kit.Add<Animator>(Kit.Obj("Anim", Kit.Obj("Body", animal.transform).transform));
 			Kit.Add<MoveControler>(animal);
 			Kit.Add<Worker>(animal, w =>
 			{
 				w.isWorker = n.StartsWith("Worker");
-				w.autoRun = w.randomStartposition = !n.StartsWith("TomCat");
+				w.autoRun = w.randomStartposition = !spots.ContainsKey(n);
 			});
 		}
 		Kit.Add<CityManager>(Kit.Obj("CityManager", city.transform), c =>
@@ -108,7 +112,10 @@ public static partial class GameScene
 				new Vector3(0.5f, 0.8f, 0f), new Vector3(0.8f, 0.2f, 0f), new Vector3(0.8f, 0.8f, 0f) };
 			h.DialogArrowOffset = new[] { new Vector3(0f, 3f, 0f) };
 		});
-		Kit.Add<QuestManager>("QuestManager");
+		// The hammer a build task shows over the building, with the effect it leaves when done.
+		var hummer = Kit.Prefab("AnimatedHummer");
+		Kit.Obj("FX_FinishBuild", hummer.transform, false);
+		Kit.Add<QuestManager>("QuestManager", q => q.AnimatedHummer = hummer);
 		Kit.Add<IcoQuest>("IcoQuest", i => i.QuestSprites = Sprites("Quest", 4));
 		var options = Kit.Obj("CityOptions");
 		Kit.Add<CityOptions>(options);
