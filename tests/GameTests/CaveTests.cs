@@ -23,11 +23,11 @@ public class CaveTests
 	static readonly string Walk2 = Enter + "show\ngui Show\ngui m3Complete\nwait 3\nshow\n" + At(640, 432) + "wait 7\nshow\n" + At(712, 360)
 		+ "wait 3\ngui m3Complete\nwait 3\nshow\n";
 
-	/// <summary>Sets Ann's saved location; past group 15 the city has its Play button.</summary>
+	/// <summary>Sets Ann's saved location, past the city's last group (the city then has its Play button).</summary>
 	static void Profile(Session s, string location = "1")
 	{
 		if (!File.Exists(s.Ann())) s.Run(NewProfile);
-		s.EditSave(p => { p.Group = 16; p.NumberLocation = location; });
+		s.EditSave(p => { p.Group = 58; p.NumberLocation = location; });
 	}
 
 	/// <summary>Ann's own copy of location 1, from elements given as "Name x y".</summary>

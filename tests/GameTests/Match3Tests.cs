@@ -27,7 +27,7 @@ public class Match3Tests
 	{
 		var s = new Session();
 		s.Run("wait 12\ntype NameField Ann\nclick NameOk\nclick ProfilesOk\nquit\n");
-		s.EditSave(p => { p.Group = 16; p.NumberLocation = "2"; p.Essence = essence; });
+		s.EditSave(p => { p.Group = 58; p.NumberLocation = "2"; p.Essence = essence; });
 		return s;
 	}
 
