@@ -145,6 +145,41 @@ public class CityTests
 		}
 	}
 
+	// A cave trip passed with the debug panel: location 1 to location 2's quest door, then back to the city; the cave's help is closed.
+	const string Cave = "gui LocationComplete\nwait 1\nclick FinishLevelOk\nwait 8\ngui LocationComplete\nwait 1\nclick FinishLevelOk\nwait 4\nclick HelpNext\n";
+	const string Buy2 = "click Button_Q_Slot\nwait 1\nclick Button_Q_Slot\n";
+
+	[Fact]
+	public void GroupsThirteenToThirtyOnePlayOnThroughCavesDialogsAndTasksAndPutUpTheirBuildings()
+	{
+		using (var s = new Session())
+		{
+			s.Run(NewProfile + "quit\n");
+			s.EditSave(p => { p.Group = 13; p.Gold = 30000; });
+			s.InProcess(() =>
+			{
+				// 13 walks into the cave; 14 talks; 15 fetches the powder into the cave; 16 talks; 17 picks herbs; 18 and 19 at the smith; 20 the night.
+				Commands(Continue + "wait 10\ngui Show\n" + Cave + Click + Click + Click + "wait 1\nclick Button_Q_Slot\nwait 12\n" + Cave + Click + Click
+					+ "wait 1\n" + Buy2 + "wait 36\n" + Click + Click + Click + "wait 11\n");
+				Assert.Equal(21, QuestManager.Instance.Group);
+				Assert.NotNull(CityManager.Instance.AnimalParent.transform.Find("TomCat3"));
+				// 21 to 23 talk and show the cages; 24 a worker and the cages; 25 to 31 the buildings, the fields, the gate and the pier.
+				Commands(Click + Click + Click + "wait 9\n" + Click + Click + "wait 1\n" + Buy2 + "wait 32\n" + Click + Click + Click + Buy2 + "wait 14\n"
+					+ Click + Click + Click + "wait 1\n" + Buy2 + "wait 14\n" + Buy2 + "wait 14\n" + Buy2 + "wait 50\nclick HelpNext\nclick Button_Q_Slot\nwait 8\n"
+					+ Buy2 + "wait 14\n");
+				var city = CityParent.Instance.MainLocationObjects;
+				foreach (var built in new[] { "FirstAidTent", "Fence", "Field_and_Fence/Field6", "Field_and_Fence/Field7", "BOat1_anim", "Pier_build1", "Pier_build2" })
+					Assert.True(city.Find(built).gameObject.activeSelf, built);
+				Assert.False(city.Find("Element/Element1_gates").gameObject.activeSelf);
+				Assert.False(city.Find("Pier_debry").gameObject.activeSelf);
+				Assert.Same(CityParent.Instance.arSprites[7], city.Find("Vagon1").GetComponent<SpriteRenderer>().sprite);
+			});
+			var save = s.Save();
+			Assert.Equal(32, save.Group);
+			Assert.Equal(new[] { 1, 2 }, save.lstCompletedQuest[30]);
+		}
+	}
+
 	[Serializable]
 	public class Foreign
 	{
