@@ -56,6 +56,7 @@ public static partial class GameScene
 		{
 			c.AnimalParent = animals;
 			c.AnimalParentDisable = templates;
+			c.FXExpl = Kit.Prefab("FXExpl");
 		});
 
 		var smith = Kit.Obj("BlackSmith", city.transform, true, new Vector3(54f, 0.1f, 59f));
@@ -108,7 +109,11 @@ public static partial class GameScene
 				new Vector3(0.5f, 0.8f, 0f), new Vector3(0.8f, 0.2f, 0f), new Vector3(0.8f, 0.8f, 0f) };
 			h.DialogArrowOffset = new[] { new Vector3(0f, 3f, 0f) };
 		});
-		Kit.Add<QuestManager>("QuestManager");
+		Kit.Add<QuestManager>("QuestManager", q =>
+		{
+			q.AnimatedHummer = Kit.Prefab("AnimatedHummer");
+			Kit.Obj("FX_FinishBuild", q.AnimatedHummer.transform, false);
+		});
 		Kit.Add<IcoQuest>("IcoQuest", i => i.QuestSprites = Sprites("Quest", 4));
 		var options = Kit.Obj("CityOptions");
 		Kit.Add<CityOptions>(options);
@@ -185,5 +190,10 @@ public static partial class GameScene
 			h.arSpeakerIco = Sprites("Helper", 1);
 		});
 		Kit.Btn("HelpNext", helpWindow.transform, helpScript.ShowNext);
+
+		// Groups 32 to 57: the feeders that the tasks set going.
+		Kit.Add<Animator>(Kit.Obj("WaterFeed_anim", objects.Find("WaterFeed_build 2")));
+		for (int i = 3; i < 7; i++)
+			Kit.Add<Animator>(Kit.Obj("BarrelFeed_anim", objects.Find("BarrelFeed_build " + i)));
 	}
 }
