@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -142,6 +143,37 @@ public class CityTests
 			Assert.Contains("Money: 3400", o);
 			Assert.Contains("tmCount: 900", o);
 			Assert.DoesNotContain("tmCount: 600", o);
+		}
+	}
+
+	[Fact]
+	public void FromASaveAtGroup32EveryGroupPlaysOnToTheEndOfTheGame()
+	{
+		using (var s = new Session())
+		{
+			s.Run(NewProfile + "quit\n");
+			s.EditSave(p => { p.Group = 32; p.Gold = 50000; });
+			s.InProcess(() =>
+			{
+				Commands(Continue);
+				Func<string, Transform> city = n => CityParent.Instance.MainLocationObjects.Find(n);
+				Assert.Equal("Building8", city("LightHouse2").GetComponent<SpriteRenderer>().sprite.name);
+				Assert.True(city("Pier_build1").gameObject.activeSelf);
+				Assert.False(city("Sign1").gameObject.activeSelf);
+				// Each round buys the slot on offer, lets its task run and clicks through a dialog.
+				Commands(string.Concat(Enumerable.Repeat("click Button_Q_Slot\nwait 6\n" + Click + Click + Click, 55)));
+				Assert.Equal("Building9", city("LightHouse2").GetComponent<SpriteRenderer>().sprite.name);
+				Assert.Equal("Building18", city("Mine1").GetComponent<SpriteRenderer>().sprite.name);
+				Assert.Equal("Building20", city("Quest_Columns1").GetComponent<SpriteRenderer>().sprite.name);
+				Assert.True(city("Sign1").gameObject.activeSelf);
+				Assert.False(city("Bee_quest1").gameObject.activeSelf);
+				Assert.True(GUI_main.Instance.Finish_game_win.activeSelf);
+			});
+			var save = s.Save();
+			Assert.Equal(58, save.Group);
+			Assert.Equal(1100, save.Gold);
+			Assert.Equal(new[] { 1, 2 }, save.lstCompletedQuest[31]);
+			Assert.Equal(new[] { 1 }, save.lstCompletedQuest[55]);
 		}
 	}
 
