@@ -60,6 +60,7 @@ public static partial class GameScene
 		{
 			c.AnimalParent = animals;
 			c.AnimalParentDisable = templates;
+			c.FXExpl = Kit.Prefab("FXExpl");
 		});
 
 		var smith = Kit.Obj("BlackSmith", city.transform, true, new Vector3(54f, 0.1f, 59f));
@@ -192,5 +193,10 @@ public static partial class GameScene
 			h.arSpeakerIco = Sprites("Helper", 1);
 		});
 		Kit.Btn("HelpNext", helpWindow.transform, helpScript.ShowNext);
+
+		// Groups 32 to 57: the feeders that the tasks set going.
+		Kit.Add<Animator>(Kit.Obj("WaterFeed_anim", objects.Find("WaterFeed_build 2")));
+		for (int i = 3; i < 7; i++)
+			Kit.Add<Animator>(Kit.Obj("BarrelFeed_anim", objects.Find("BarrelFeed_build " + i)));
 	}
 }
