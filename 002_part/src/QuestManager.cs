@@ -1334,6 +1334,7 @@ public class QuestManager : AresBehaviour<QuestManager>
             case 16:
                 #region Group 16 move to cave //диалог - пробегес по стене.
                 StartGroup = Group;
+                ProgressActivated(false);
                 UpdateCameraAndHeroPosition1("is_standing_idle", HoldPositions.addYPosition(AresBehaviour<HoldPositions>.Instance.InWall), HoldPositions.addYPosition(AresBehaviour<HoldPositions>.Instance.DoorDialogPosition));
                 QuestData.QMessage[] m16 = getAllMessages();
                 AresBehaviour<DialogManager>.Instance.Init(m16, (HoldPositions.addYPosition(AresBehaviour<HoldPositions>.Instance.InWall) + new Vector3(0, 14.2f, -14.9f)), hookTransform: (HoldPositions.addYPosition(AresBehaviour<HoldPositions>.Instance.DoorDialogPosition)), bubbleDirection: 1, callBack: CreateNextGroup);

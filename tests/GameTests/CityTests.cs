@@ -166,8 +166,10 @@ public class CityTests
 			s.InProcess(() =>
 			{
 				// 13 walks into the cave; 14 talks; 15 fetches the powder into the cave; 16 talks; 17 picks herbs; 18 and 19 at the smith; 20 the night.
-				Commands(Continue + "wait 10\ngui Show\n" + Cave + Click + Click + Click + "wait 1\nclick Button_Q_Slot\nwait 12\n" + Cave + Click + Click
-					+ "wait 1\n" + Buy2 + "wait 36\n" + Click + Click + Click + "wait 11\n");
+				Commands(Continue + "wait 10\ngui Show\n" + Cave + Click + Click + Click + "wait 1\nclick Button_Q_Slot\nwait 12\n" + Cave);
+				// From group 16 on, the city offers Play and Trade again after a cave.
+				Assert.True(CityPanel.Instance.PlayButton.activeInHierarchy && CityPanel.Instance.TradeButton.activeInHierarchy);
+				Commands(Click + Click + "wait 1\n" + Buy2 + "wait 36\n" + Click + Click + Click + "wait 11\n");
 				Assert.Equal(21, QuestManager.Instance.Group);
 				Assert.NotNull(CityManager.Instance.AnimalParent.transform.Find("TomCat3"));
 				// 21 to 23 talk and show the cages; 24 a worker and the cages; 25 to 31 the buildings, the fields, the gate and the pier.
