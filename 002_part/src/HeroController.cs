@@ -632,6 +632,8 @@ public class HeroController : BrameroBehaviour<HeroController>
             NumberNextLocation = LocationManager.Instance.GetNameNextLocation();
         }
 
+        LocationManager.Instance.SaveToFile();
+
         if (PlayerManager.Instance.PlayerData.PlayerName != PlayerName.LanveriaCaveOnly.ToString())
         {
             switch (NumberNextLocation)
@@ -673,8 +675,6 @@ public class HeroController : BrameroBehaviour<HeroController>
 
         if (needLoadMapScene)
         {
-            LocationManager.Instance.SaveToFile();
-
             if (!string.IsNullOrEmpty(NumberNextLocation))
             {
                 LocationManager.Instance.UpdateLocation(NumberNextLocation, secret);

@@ -117,16 +117,26 @@ public class CaveTests
 	{
 		using (var s = new Session())
 		{
-			Profile(s, "3");
+			// Location2 finished and left for the city, which saves her copy; location 3 comes next.
+			Profile(s, "2");
+			s.Run(Walk2 + "click FinishLevelOk\nwait 5\nquit\n");
 			// Location3: left ends the quest door's board and takes the key; right rescues the cat, the task that opens the gate, and
 			// reaches the stairs to location 2, which saves her copy. Entered again from it, Debry1's board stops her and the gate
 			// does not: she finishes again, and the cat that followed her is not rescued twice.
 			string walk = Enter + At(568, 360) + "wait 3\ngui Show\ngui m3Complete\nwait 8\n" + At(735, 360) + "wait 3\ngui m3Complete\nwait 5\nshow\n"
-				+ "click FinishLevelOk\nwait 5\nquit\n";
-			Assert.Contains("button FinishLevelOk", s.Run(walk));
+				+ "click FinishLevelOk\nwait 8\n";
+			// Location2 comes from her copy: the bird is gone, so finishing it again after its quest door, the key and Debry1 brings no
+			// second one home.
+			var shows = Shows(s.Run(walk + "show\ngui m3Complete\nwait 3\nclick HelpNext\n" + At(640, 432) + "wait 7\n" + At(712, 360)
+				+ "wait 3\ngui m3Complete\nwait 3\nshow\nclick FinishLevelOk\nwait 5\nquit\n"));
+			Assert.Contains("button FinishLevelOk", shows[1]);
+			Assert.Contains("tmLevel: 2", shows[2]);
+			Assert.DoesNotContain("BabyBird", shows[2]);
+			Assert.Contains("button FinishLevelOk", shows[3]);
+			Assert.Equal(new[] { "BabyBird", "Tom_cat1" }, s.Save().Animals);
 			Profile(s, "3");
-			Assert.Contains("button FinishLevelOk", s.Run(walk));
-			Assert.Equal(new[] { "Tom_cat1" }, s.Save().Animals);
+			Assert.Contains("button FinishLevelOk", s.Run(walk + "quit\n"));
+			Assert.Equal(new[] { "BabyBird", "Tom_cat1" }, s.Save().Animals);
 		}
 	}
 
