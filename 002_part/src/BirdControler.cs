@@ -21,7 +21,7 @@ public class BirdControler : MonoBehaviour
 
         b = transform.Find("Bird1(anim1)");
         gameObject.SetActive(true);
-        CB = cb;
+        CB = cb ?? delegate { };
         StartCoroutine(CallBackRoutine());
     }
 
@@ -66,8 +66,7 @@ public class BirdControler : MonoBehaviour
                 {
                     if (CB != null)
                     {
-                        // If the route ends before four seconds, the callback runs here without
-                        // decrementing TaskInProcess.
+                        QuestManager.Instance.TaskInProcess--;
                         CB();
                         CB = null;
                     }

@@ -11,8 +11,7 @@ public class ChangeTexture : MonoBehaviour
 
     void Awake()
     {
-        // Each instance is registered in a static list that is never cleared here. It outlives
-        // scene reloads and keeps destroyed objects.
+        // Each instance is registered in a static list and leaves it when destroyed.
         lstChangeTexture.Add(this);
         spr = GetComponent<SpriteRenderer>();
         if (name != "spr")
@@ -20,6 +19,11 @@ public class ChangeTexture : MonoBehaviour
             Debug.LogError("Обьект должен называться spr , а называется " + name + " Переименуй");
         }
     }
+    void OnDestroy()
+    {
+        lstChangeTexture.Remove(this);
+    }
+
     public void SetTexture(int numSprite)
     {
         if (arSprites != null)

@@ -109,13 +109,15 @@ public class DialogManager : AresBehaviour<DialogManager>
 		AresBehaviour<CityPanel>.Instance.UpdateDescriptionCloud(null, string.Empty);
 		DialogWindow.SetActive(false);
 		DialogArrow.gameObject.SetActive(false);
-		// The callback is cleared before QMessage so it fires at most once per dialog.
+		QMessage = null;
+		// The callback is cleared before it runs, so it fires at most once per dialog and a
+		// dialog that it starts keeps its own messages and callback.
 		if (CB != null)
 		{
-			CB();
+			MoveControler.Stop cb = CB;
 			CB = null;
+			cb();
 		}
-		QMessage = null;
 	}
 
 	void Update()

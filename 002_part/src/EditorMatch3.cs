@@ -68,11 +68,14 @@ public class EditorMatch3 : MonoBehaviour
 	{
 		lstLevels = new List<m3Level>();
 		BinaryFormatter binary = new BinaryFormatter();
-		// Load and save share this path; a missing file makes File.Open throw in Start.
-		string fileName = string.Empty + Application.dataPath + "/StreamingAssets/BribefenAssets/Match3/Match3.dat";
-		using (Stream s = File.Open(fileName, FileMode.Open))
+		// Load and save share this path; with no file yet the list stays empty.
+		string fileName = string.Empty + Application.streamingAssetsPath + "/BribefenAssets/Match3/Match3.dat";
+		if (File.Exists(fileName))
 		{
-			lstLevels = (List<m3Level>)binary.Deserialize(s);
+			using (Stream s = File.Open(fileName, FileMode.Open))
+			{
+				lstLevels = (List<m3Level>)binary.Deserialize(s);
+			}
 		}
 	}
 
@@ -135,8 +138,8 @@ public class EditorMatch3 : MonoBehaviour
 		}
 
 		//Изменяем Хэйт и Ширину уровня
-		Level.Height = MaxY - MinY + 1;
-		Level.Widgth = MaxX - MinX + 1;
+		Level.Height = MaxY < MinY ? 0 : MaxY - MinY + 1;
+		Level.Widgth = MaxX < MinX ? 0 : MaxX - MinX + 1;
 
 		//Исправляем порядок выполнения элементов
 		for (int i = 0; i < Level.lstElements.Count; i++)
@@ -309,7 +312,7 @@ public class EditorMatch3 : MonoBehaviour
 	void SaveToFile()
 	{
 		BinaryFormatter binary = new BinaryFormatter();
-		string fileName = string.Empty + Application.dataPath + "/StreamingAssets/BribefenAssets/Match3/Match3.dat";
+		string fileName = string.Empty + Application.streamingAssetsPath + "/BribefenAssets/Match3/Match3.dat";
 		using (Stream s = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
 		{
 			binary.Serialize(s, lstLevels);

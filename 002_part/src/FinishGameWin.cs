@@ -10,6 +10,7 @@ public class FinishGameWin : MonoBehaviour {
 	public GameObject btnTheEnd;
 
 	void OnEnable () {
+		btnTheEnd.SetActive( false );
 		StartCoroutine( BtnShow() );
 	}
 

@@ -63,14 +63,15 @@ public class GUI_main : BrameroBehaviour<GUI_main> {
 					StartCoroutine(CloseQuestFinished());
 					SoundManager.StartSound(5);
 				}
+				else
+					QuestFinished.SetActive(false);
 				break;
 			}
 		}
 	}
 
 	/// <summary>
-	/// Hiding the banner goes through UpdateWindow, but its QuestFinished branch acts only on show,
-	/// so the banner itself stays active.
+	/// Hides the banner two seconds after it was shown.
 	/// </summary>
 	IEnumerator CloseQuestFinished(){
 		yield return new WaitForSeconds(2);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The heroine's shot down the board's middle column. It only flies to the last target at
+/// The heroine's shot across the board's middle column or row. It only flies to the last target at
 /// TileOptions.SpeedHeroBullit units per second and disappears; TileManager destroys the tiles
 /// on its way.
 /// </summary>

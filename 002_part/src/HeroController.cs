@@ -299,7 +299,12 @@ public class HeroController : BrameroBehaviour<HeroController>
             if (!value)
             {
                 if (NextPos != null)
+                {
+                    // The same point is set again, so the boost step it takes is given back.
+                    if (SpeedAccelerationCountCheck > 0)
+                        SpeedAccelerationCountCheck++;
                     UpdateSpeedAndAnimation(NextPos);
+                }
             }
         }
     }
@@ -684,7 +689,8 @@ public class HeroController : BrameroBehaviour<HeroController>
                 PlayerManager.Instance.PlayerData.AllLocationComplete = true;
                 // Random.Range with ints leaves out the upper bound, so a location from 15 to 50
                 // is chosen.
-                LocationManager.Instance.UpdateLocation(UnityEngine.Random.Range(15, 51).ToString());//случайная локация
+                NumberNextLocation = UnityEngine.Random.Range(15, 51).ToString();
+                LocationManager.Instance.UpdateLocation(NumberNextLocation);//случайная локация
                 Debug.LogError("Не могу загрузить следующую локацию. Возможно эта локация последняя?");
             }
         }

@@ -11,7 +11,7 @@ public class Localization : MonoBehaviour
     void Awake()
     {
         Localization.Instance = this;
-        var path = Application.dataPath + "/StreamingAssets/Localization/Helps.xml"; // Helps
+        var path = Application.streamingAssetsPath + "/Localization/Helps.xml"; // Helps
         XmlDocument xmlDoc = new XmlDocument(); // xmlDoc is the new xml document.
         // No resolver, so no external entities or DTDs are fetched.
         xmlDoc.XmlResolver = null;
@@ -21,47 +21,51 @@ public class Localization : MonoBehaviour
             // Only here to make a broken or missing file throw and fall back to the English file.
             xmlDoc.Load(path);
             
-            var reader = new XmlTextReader(path);
-            reader.XmlResolver = null;
+            using (var reader = new XmlTextReader(path))
+            {
+                reader.XmlResolver = null;
             
-            int c1 = 0;
-            while (reader.Read())
-            {                
-                // Skips the first six nodes. Each later element name holds a two-character prefix
-                // followed by the numeric key.
-                if (reader.NodeType == XmlNodeType.Element && c1 > 5)
-                    Tag = reader.Name; // Helps
-                if (reader.NodeType == XmlNodeType.Text)
-                {
-                    // Keys must fit in a short. A repeated key, or text before any keyed element,
-                    // throws and switches to the fallback file.
-                    int key = Convert.ToInt16(Tag.Substring(2, Tag.Length - 2));
+                int c1 = 0;
+                while (reader.Read())
+                {                
+                    // Skips the first six nodes. Each later element name holds a two-character prefix
+                    // followed by the numeric key.
+                    if (reader.NodeType == XmlNodeType.Element && c1 > 5)
+                        Tag = reader.Name; // Helps
+                    if (reader.NodeType == XmlNodeType.Text)
+                    {
+                        // Keys must fit in a short. A repeated key, or text before any keyed element,
+                        // throws and switches to the fallback file.
+                        int key = Convert.ToInt16(Tag.Substring(2, Tag.Length - 2));
 
-                    Data.Add(key, reader.Value.Trim());
+                        Data.Add(key, reader.Value.Trim());
+                    }
+                    c1++;
                 }
-                c1++;
             }
         }
         catch (Exception ex)
         {
             Debug.LogError("Загрузил дефолтную xml-ку." + ex.Message);            
-            // Data may already hold entries from the failed read, so keys repeated in this file
-            // also throw.
-            path = Application.dataPath + "/StreamingAssets/AmegamiAssets/LocResources/Helps-EN.xml";
-            var reader = new XmlTextReader(path);
-            reader.XmlResolver = null;
-            int c1 = 0;
-
-            while (reader.Read())
+            // The entries of the failed read are dropped, so the fallback file is read whole.
+            Data.Clear();
+            path = Application.streamingAssetsPath + "/AmegamiAssets/LocResources/Helps-EN.xml";
+            using (var reader = new XmlTextReader(path))
             {
-                if (reader.NodeType == XmlNodeType.Element && c1 > 5)
-                    Tag = reader.Name;
-                if (reader.NodeType == XmlNodeType.Text)
+                reader.XmlResolver = null;
+                int c1 = 0;
+
+                while (reader.Read())
                 {
-                    int key = Convert.ToInt16(Tag.Substring(2, Tag.Length - 2));
-                    Data.Add(key, reader.Value.Trim());
+                    if (reader.NodeType == XmlNodeType.Element && c1 > 5)
+                        Tag = reader.Name;
+                    if (reader.NodeType == XmlNodeType.Text)
+                    {
+                        int key = Convert.ToInt16(Tag.Substring(2, Tag.Length - 2));
+                        Data.Add(key, reader.Value.Trim());
+                    }
+                    c1++;
                 }
-                c1++;
             }
         }
     }

@@ -350,7 +350,7 @@ public class LocationEditor : MonoBehaviour
                     }
                 }
             }
-            if (Input.GetKeyDown(KeyCode.F12))
+            if (Input.GetKeyDown(KeyCode.F12) && Selected.parent != null)
             {
                 if (!Input.GetKey(KeyCode.LeftShift))
                 {
@@ -372,7 +372,7 @@ public class LocationEditor : MonoBehaviour
                     }
                 }
             }
-            if (Input.GetKeyDown(KeyCode.F11))
+            if (Input.GetKeyDown(KeyCode.F11) && Selected.parent != null)
             {
                 if (!Input.GetKey(KeyCode.LeftShift))
                 {
@@ -394,7 +394,7 @@ public class LocationEditor : MonoBehaviour
 
             if (Input.GetKeyDown(KeyCode.F10))
             {
-                if (Selected != null)
+                if (Selected.parent != null)
                 {
                     if (ModeOne)
                     {
@@ -410,7 +410,7 @@ public class LocationEditor : MonoBehaviour
             }
             if (Input.GetKeyDown(KeyCode.F9))
             {
-                if (Selected != null)
+                if (Selected.parent != null)
                 {
                     if (ModeOne)
                     {
@@ -425,7 +425,7 @@ public class LocationEditor : MonoBehaviour
 
             if (Input.GetKeyDown(KeyCode.F8))
             {
-                if (Selected != null)
+                if (Selected.parent != null)
                 {
                     if (ModeOne)
                     {
@@ -442,7 +442,7 @@ public class LocationEditor : MonoBehaviour
 
             if (Input.GetKeyDown(KeyCode.F7))
             {
-                if (Selected != null)
+                if (Selected.parent != null)
                 {
                     if (ModeOne)
                     {
@@ -700,7 +700,7 @@ public class LocationEditor : MonoBehaviour
             Camera.main.orthographicSize = CameraOptions.Instance.MinZoomCamera;
         }
 
-        if (Input.GetAxis("Mouse ScrollWheel") > 0f)
+        if (Input.GetAxis("Mouse ScrollWheel") > 0f && Camera.main.orthographicSize > 2)
         {
             Camera.main.orthographicSize = Camera.main.orthographicSize - 2;
         }

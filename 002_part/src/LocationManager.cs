@@ -209,7 +209,7 @@ public class LocationManager : AresBehaviour<LocationManager>
     /// </summary>
     public string GetPathBaseLocation()
     {
-        return Application.dataPath + "/StreamingAssets/Locations/";
+        return Application.streamingAssetsPath + "/Locations/";
     }
 
     /// <summary>

@@ -135,7 +135,7 @@ public class PlayerManager : AresBehaviour<PlayerManager>
                 Debug.LogWarning("Загрузил профиль " + nameSave);
             }
         }
-        catch
+        catch (FileNotFoundException)
         {
             Debug.LogWarning("NewSave ");
             newSave = true;

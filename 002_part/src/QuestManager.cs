@@ -115,6 +115,7 @@ public class QuestManager : AresBehaviour<QuestManager>
     public void Clear()
     {
         StopAllCoroutines();
+        TaskList.Clear();
         TaskInProcess = 0;
     }
     private int taskInProcess;
@@ -131,7 +132,7 @@ public class QuestManager : AresBehaviour<QuestManager>
         set
         {
             //true - когда задач закончилась.
-            if (taskInProcess > value || value == 0)
+            if (taskInProcess > value && value == 0)
             {
                 AresBehaviour<GUI_main>.Instance.UpdateWindow(WindowType.QuestFinished, true);              
             }
@@ -1854,7 +1855,7 @@ public class QuestManager : AresBehaviour<QuestManager>
 
     public static string GetPathQuest()
     {
-        return Application.dataPath + "/StreamingAssets/BribefenAssets/QuestBase/";
+        return Application.streamingAssetsPath + "/BribefenAssets/QuestBase/";
     }
     public void Load()
     {

@@ -54,11 +54,12 @@ public class QuestSlot : MonoBehaviour
 	{
 		if (Loader.Instance.State == GameState.City)
 		{			 
-			// The first call only checks whether the money is available (the trailing true); the
-			// second actually spends it, so a failed check leaves the balance untouched.
-			if (PlayerManager.Instance.PlayerData.ResourceOperation(ResourceType.Money, -this.Quest.QuestCost.Count, true))
+			// The first call only checks whether the gold or magic is available (the trailing true);
+			// the second actually spends it, so a failed check leaves the balance untouched.
+			ResourceType resource = Quest.QuestCost.type == QuestManager.QuestData.CostType.Magic ? ResourceType.Esence : ResourceType.Money;
+			if (PlayerManager.Instance.PlayerData.ResourceOperation(resource, -this.Quest.QuestCost.Count, true))
 			{
-				PlayerManager.Instance.PlayerData.ResourceOperation(ResourceType.Money, -this.Quest.QuestCost.Count, false);
+				PlayerManager.Instance.PlayerData.ResourceOperation(resource, -this.Quest.QuestCost.Count, false);
 				this.isComplete = true;
 				CityPanel.Instance.UpdadeCompleteQuests();
                 QuestManager.Instance.TaskActivated(this.Quest.NumberQuest);

@@ -109,8 +109,9 @@ public class SoundManager : MonoBehaviour
                     {
                         numClip = LastNumMusicClips;
                         // Picks randomly until the index differs from the last track and its clip
-                        // is not null. This loops forever if no other clip is usable.
-                        while (numClip == LastNumMusicClips || Instance.arMusicClips[numClip] == null)
+                        // is not null; with a single usable clip that clip plays again.
+                        bool single = Array.FindAll(Instance.arMusicClips, c => c != null).Length == 1;
+                        while (numClip == LastNumMusicClips && !single || numClip == -1 || Instance.arMusicClips[numClip] == null)
                         {
                             numClip = UnityEngine.Random.Range(0, Instance.arMusicClips.Length);
                         }
@@ -171,6 +172,10 @@ public class SoundManager : MonoBehaviour
         if (Instance.MusicSource != null && Instance.MusicSource.isPlaying && Instance.MusicSource.clip.name == Instance.arClips[numSound].name)
         {
             Instance.MusicSource.Stop();
+        }
+        else if (Instance.GameEventHoldSource.isPlaying && Instance.GameEventHoldSource.clip.name == Instance.arClips[numSound].name)
+        {
+            Instance.GameEventHoldSource.Stop();
         }
         else
         {

@@ -43,7 +43,7 @@ public class SplashManager : MonoBehaviour {
             lstTextures = new List<Sprite>();
             this.InitSplashes();
             this.Init();
-            DontDestroyOnLoad(gameObject);
+            DontDestroyOnLoad(transform.parent.gameObject);
         }
         else {
             // A repeat load destroys the whole parent, not just this component, so the splash
@@ -54,7 +54,7 @@ public class SplashManager : MonoBehaviour {
 
     private void InitSplashes() {
         List<string> lstNames = new List<string>();
-        string path = Application.dataPath + "/StreamingAssets/Splash/";
+        string path = Application.streamingAssetsPath + "/Splash/";
 
         var item = this.InitNames(lstNames, path);
 
@@ -64,7 +64,7 @@ public class SplashManager : MonoBehaviour {
         this.LoadSplashes(lstNames, path);
         lstNames.Clear();
 
-        path = Application.dataPath + "/StreamingAssets/BribefenAssets/LocResources/Splash/";
+        path = Application.streamingAssetsPath + "/BribefenAssets/LocResources/Splash/";
         item = this.InitNames(lstNames, path);
 
         this.LoadSplashes(lstNames, path);

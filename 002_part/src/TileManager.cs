@@ -198,8 +198,7 @@ public class TileManager : AresBehaviour<TileManager>
     }
 
     /// <summary>
-    /// Fires the hero's shot down the middle column. Only the Down direction collects targets. For
-    /// any other direction the list stays empty, and reading its last element throws.
+    /// Fires the hero's shot from her side of the board across its middle column or row.
     /// </summary>
     public void HeroBullitActivated()
     {
@@ -208,8 +207,8 @@ public class TileManager : AresBehaviour<TileManager>
             var go = (GameObject)Instantiate(heroBullitInst, AresBehaviour<HeroController>.Instance.ObstaclePosition, Quaternion.identity);
             int index = 0;
             var lstBullitPositions = new List<TileCheck>();
-            // The walk down the column stops after two cells that hold obstacles. For example,
-            // obstacles in rows 1 and 3 give targets in rows 0 to 3.
+            // The walk across the board stops after two cells that hold obstacles. For example,
+            // going down, obstacles in rows 1 and 3 give targets in rows 0 to 3.
             int blockerCount = 2;
             switch (dt)
             {
@@ -221,6 +220,33 @@ public class TileManager : AresBehaviour<TileManager>
                             break;
                         lstBullitPositions.Add(arTileCheks[i][index]);
                         if (arTileCheks[i][index].Obstacle != null)
+                            blockerCount--;
+                    }
+                    break;
+                case DirectionType.Up:
+                    index = (int)(Widgth / 2);
+                    for (int i = (int)Height - 1; i >= 0 && blockerCount > 0; i--)
+                    {
+                        lstBullitPositions.Add(arTileCheks[i][index]);
+                        if (arTileCheks[i][index].Obstacle != null)
+                            blockerCount--;
+                    }
+                    break;
+                case DirectionType.Right:
+                    index = (int)(Height / 2);
+                    for (int j = 0; j < Widgth && blockerCount > 0; j++)
+                    {
+                        lstBullitPositions.Add(arTileCheks[index][j]);
+                        if (arTileCheks[index][j].Obstacle != null)
+                            blockerCount--;
+                    }
+                    break;
+                case DirectionType.Left:
+                    index = (int)(Height / 2);
+                    for (int j = (int)Widgth - 1; j >= 0 && blockerCount > 0; j--)
+                    {
+                        lstBullitPositions.Add(arTileCheks[index][j]);
+                        if (arTileCheks[index][j].Obstacle != null)
                             blockerCount--;
                     }
                     break;
@@ -308,11 +334,15 @@ public class TileManager : AresBehaviour<TileManager>
             lstAll.Remove(ch1);
             lstAll.Remove(ch2);
         }
+        // The reshuffle is no player's move, so lines it makes are not counted as one.
+        arTouchesPosition[0] = Vector3.zero;
+        arTouchesPosition[1] = Vector3.zero;
     }
 
     private void AddnextGroup(List<TileCheck> ret, params TileType[] tType)
     {
         var lstNeibors = GetAllTile(tType);
+        lstNeibors.RemoveAll(ret.Contains);
         UpdateTileCount(lstNeibors, AresBehaviour<SkillOptions>.Instance.AxeCount - ret.Count);
         for (int i = 0; i < lstNeibors.Count; i++)
         {
@@ -786,7 +816,7 @@ public class TileManager : AresBehaviour<TileManager>
         BinaryFormatter bf = new BinaryFormatter();
         bf.Binder = new LevelBinder();
 
-        string url = string.Empty + Application.dataPath + "/StreamingAssets/BribefenAssets/Match3/Match3.dat";
+        string url = string.Empty + Application.streamingAssetsPath + "/BribefenAssets/Match3/Match3.dat";
         using (Stream fs = File.Open(url, FileMode.Open))
         { lstlevels = (List<m3Level>)bf.Deserialize(fs); }
     }

@@ -29,30 +29,30 @@ public class WindowRun : MonoBehaviour {
         {
             this.gameObject.SetActive(true);
         }
-        // Offsets are in viewport units, so -0.5 starts half a screen beyond the left edge; any
-        // other direction keeps the last start.
+        // Offsets are in viewport units, so -0.5 starts half a screen beyond the left edge and 1.5
+        // half a screen beyond the right or top edge; any other direction keeps the last start.
         switch(directType)
         {
             case DirectType.Left:
                 StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(-0.5f,0f,0f));
                 break;
             case DirectType.Right:
-                StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(0.5f, 0f, 0f));
+                StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(1.5f, 0f, 0f));
                 break;
             case DirectType.Up:
-                StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(0f, 0.5f, 0f));
+                StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(0f, 1.5f, 0f));
                 break;
             case DirectType.Down:
                 StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(0f, -0.5f, 0f));
                 break;
             case DirectType.LeftUp:
-                StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(-0.5f, 0.5f, 0f));
+                StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(-0.5f, 1.5f, 0f));
                 break;
             case DirectType.RightUp:
-                StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(0.5f, 0.5f, 0f));
+                StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(1.5f, 1.5f, 0f));
                 break;
             case DirectType.RightDown:
-                StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(0.5f, -0.5f, 0f));
+                StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(1.5f, -0.5f, 0f));
                 break;
             case DirectType.LeftDown:
                 StartPosition = FXCamera.Instance.cam.ViewportToScreenPoint(new Vector3(-0.5f, -0.5f, 0f));
@@ -80,7 +80,7 @@ public class WindowRun : MonoBehaviour {
         Vector3 direct = FinishPosition - StartPosition; direct.Normalize();
         float CurDistance = 0;
         float acceleration = 1;
-        while (CurDistance <= MaxDistace)
+        while (CurDistance < MaxDistace)
         {
             CurDistance = Vector3.Distance( this.transform.position, StartPosition);
 

@@ -41,6 +41,8 @@ namespace UnityEngine
 			}
 		}
 
+		public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
+
 		public static string loadedLevelName { get { return Engine.levelName; } }
 
 		public static void LoadLevel(string name) { Engine.pendingLevel = name; }

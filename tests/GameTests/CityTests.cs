@@ -80,6 +80,25 @@ public class CityTests
 	}
 
 	[Fact]
+	public void AQuestPricedInMagicIsPaidWithEssence()
+	{
+		using (var s = new Session())
+		{
+			var quests = Path.Combine(EditorTests.Assets(s), "StreamingAssets/BribefenAssets/QuestBase/QuestData.dat");
+			var data = Read<QuestManager.QuestData>(quests);
+			data.lstQuestsGroup[2].Quests[0].QuestCost.type = QuestManager.QuestData.CostType.Magic;
+			Write(quests, data);
+			EditorTests.Run(s, NewProfile + "quit\n");
+			s.EditSave(p => p.Essence = 500);
+			EditorTests.Run(s, "wait 12\n" + ToGroup3 + "click Button_Q_Slot\nwait 1\nquit\n");
+			var save = s.Save();
+			Assert.Equal(100, save.Essence);
+			Assert.Equal(4400, save.Gold);
+			Assert.Equal(new[] { 1 }, save.lstCompletedQuest[2]);
+		}
+	}
+
+	[Fact]
 	public void AnAnimalGivesEssenceEveryTwoMinutesAndTradeSwapsItForGold()
 	{
 		using (var s = new Session())
@@ -230,18 +249,22 @@ public class CityTests
 	}
 
 	[Fact]
-	public void TheSaveBinderRefusesATypeFromOutsideTheGame()
+	public void TheSaveBinderRefusesATypeFromOutsideTheGameAndTheFileIsKept()
 	{
 		using (var s = new Session())
 		{
 			s.Run(NewProfile + "quit\n");
 			var marker = Path.Combine(s.Home, "marker");
 			Write(s.Ann(), new Foreign { Marker = marker });
-			var o = s.Run(Continue + "show\nquit\n");
+			var saved = File.ReadAllBytes(s.Ann());
+			s.InProcess(() =>
+			{
+				Commands(Continue);
+				Assert.Contains(Engine.exceptions, e => e.StartsWith(typeof(SerializationException).FullName));
+				Engine.exceptions.Clear();
+			});
 			Assert.False(File.Exists(marker));
-			Assert.Contains("Warning: NewSave", o);
-			Assert.Contains("Money: 4400", o);
-			Assert.Equal(4400, s.Save().Gold);
+			Assert.Equal(saved, File.ReadAllBytes(s.Ann()));
 		}
 	}
 }

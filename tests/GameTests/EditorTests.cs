@@ -81,7 +81,9 @@ public class EditorTests
 	{
 		using (var s = new Session())
 		{
-			var output = Run(s, Editor + "gui CreateLocation\nclick KeyBlue\n" + At(0, 0) + "key RightArrow\nkey F10\nkey F12\nkey F7\nkey UpArrow\n"
+			// With nothing selected the keys that scale, turn and mirror do nothing.
+			var output = Run(s, Editor + "key Space\nkey F12\nkey F11\nkey F10\nkey F9\nkey F8\nkey F7\nkey Space\n"
+				+ "gui CreateLocation\nclick KeyBlue\n" + At(0, 0) + "key RightArrow\nkey F10\nkey F12\nkey F7\nkey UpArrow\n"
 				// the arrows move it on the map whatever its turn; Shift picks the key as it is now; free elements move by 0.2
 				+ "hold LeftShift\n" + At(1, 1) + "release LeftShift\n" + At(3, 0) + "key Space\nclick CaveDecor_m0\n" + At(2.5, 2.5) + "key RightArrow\n"
 				+ "key Space\nclick DoorQuets\n" + At(4, 0) + "key Space\nfield x\nfield 5\ngui Save 4\nquit\n");
@@ -145,7 +147,8 @@ public class EditorTests
 	{
 		using (var s = new Session())
 		{
-			Session.Write(Path.Combine(Assets(s), "StreamingAssets/BribefenAssets/Match3/Match3.dat"), new List<m3Level>());
+			// With no level file yet the editor starts on a new level.
+			File.Delete(Path.Combine(Assets(s), "StreamingAssets/BribefenAssets/Match3/Match3.dat"));
 			var output = Run(s, "wait 0.2\nclick Blue\n" + At(0, 0) + "gui Save 2\ngui Create\ngui Create\ngui Delete\ngui UnderlayMode  False\ngui Clone\nwait 0.02\nshow\nquit\n", Match3EditorScene.Name);
 			Assert.Contains("gui button \"Save 4\"", output);
 			var levels = Levels(s);

@@ -23,6 +23,21 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ATextFileWithABadEntryGivesWayToTheEnglishOne()
+	{
+		using (var s = new Session())
+		{
+			string texts = Path.Combine(EditorTests.Assets(s), "StreamingAssets/Localization/Helps.xml");
+			string english = Path.Combine(EditorTests.Assets(s), "StreamingAssets/AmegamiAssets/LocResources/Helps-EN.xml");
+			Directory.CreateDirectory(Path.GetDirectoryName(english));
+			File.Copy(texts, english);
+			File.WriteAllText(texts, File.ReadAllText(texts).Replace("</Localization>", "<tx13>Again</tx13>\n</Localization>"));
+			var output = EditorTests.Run(s, "wait 12\nshow\nquit\n");
+			Assert.Contains("Profile1/Name: Empty", output);
+		}
+	}
+
+	[Fact]
 	public void ProfilesAreCreatedSelectedAndDeleted()
 	{
 		using (var s = new Session())
